@@ -1,0 +1,57 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class AssetBundleTest : MonoBehaviour
+{
+    public Image image;
+
+	public void OnLoadImage()
+    {
+            StartCoroutine(DownloadAndCache("http://203.0.113.56/AssetBundleTest/iOS", "bg_title_01", 0));
+    }
+    public void OnLoadImage2()
+    {
+        StartCoroutine(DownloadAndCache("http://203.0.113.56/AssetBundleTest/bg", "bg_title_01", 0));
+    }
+
+    IEnumerator DownloadAndCache(string bundleURL, string assetName, int version)
+    {
+        while (!Caching.ready)
+            yield return null;
+
+        using (WWW www = new WWW(bundleURL))
+        {
+            yield return www;
+            if (www.error != null)
+                throw new UnityException("WWW download had an error" + www.error);
+            AssetBundle bundle = www.assetBundle;
+            var assetList = bundle.GetAllAssetNames();
+            foreach (var asset in assetList)
+            {
+                var bundleManifest = bundle.LoadAsset<AssetBundleManifest>(asset);
+                var bundleNames = bundleManifest.GetAllAssetBundles();
+                foreach (var bundleName in bundleNames)
+                {
+                    var downLoad = new WWW("http://203.0.113.56/AssetBundleTest/" + bundleName);
+                    yield return downLoad;
+                    AssetBundle assetBundle = downLoad.assetBundle;
+                    var nameList = assetBundle.GetAllAssetNames();
+                    foreach (var name in nameList)
+                    {
+                        if (assetName == string.Empty)
+                            continue;
+
+                        if (name == "assets/images/bg/bg_title_01.png")
+                            image.sprite = assetBundle.LoadAsset<Sprite>(assetName);
+                    }  
+                }
+            }
+            bundle.Unload(false);
+        }
+    }
+    void OnGUI()
+    {
+        GUILayout.Label(Application.persistentDataPath.ToString());
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class LoadPopup : MonoBehaviour
+{
+
+	void Start ()
+	{
+		
+
+	}
+}

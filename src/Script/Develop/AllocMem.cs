@@ -1,0 +1,5 @@
+using System;
+using Object = UnityEngine.Object;
+
+[ExecuteInEditMode]
+public class AllocMem : UnityEngine.MonoBehaviour { }

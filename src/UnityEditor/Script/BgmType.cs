@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class BgmType {
+    public enum eBgmType{
+        Menu,
+        Result,
+    }
+}
