@@ -1,6 +1,3 @@
-using Opencoding.CommandHandlerSystem;
-using OpenCoffee;
-using Stores;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using Asset;
-using ExternalAsset;
 
 
 /** ソロチャ時のゲージ出し分け・クリア率表示 */

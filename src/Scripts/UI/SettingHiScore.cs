@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Asset;
-using ExternalAsset;
 
 
 public class SettingHiScore : MonoBehaviour

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Experimental;
 
 public class BackGround : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using System;
-using Engine.FileSave;
 using UnityEngine.Purchasing;
 
 /// <summary>

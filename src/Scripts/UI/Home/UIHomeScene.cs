@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using StoreControllers;
-using ConstVariables;
 using Mobcast.Coffee.UI;
 
 public class UIHomeScene : MonoBehaviour, IUIScene {

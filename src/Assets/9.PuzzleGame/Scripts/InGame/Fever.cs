@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 
-using PuzzleGame;
 
 public class Fever : MonoBehaviour
 {

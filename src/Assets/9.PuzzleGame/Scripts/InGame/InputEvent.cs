@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 
-using PuzzleGame;
-using PuzzleGame.Base.Events;
 
 [RequireComponent(typeof(InputScreen))]
 public class InputEvent : MonoBehaviour

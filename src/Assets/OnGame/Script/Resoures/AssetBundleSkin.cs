@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using PackageMaster;
+using static PackageMaster;
 
 public class AssetBundleSkin
 {

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.IO;
-using Garteno.Utils;
 using Trollpants.CloudOnce;
 using Trollpants.CloudOnce.Internal;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Garteno.Utils;
 public static class LocalizeManager {
 	public const string prefsKey = "LANG";
 
