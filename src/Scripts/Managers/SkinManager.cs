@@ -113,7 +113,7 @@ public class SkinManager {
     public static bool SaveFile() {
         string stateString = null;
 
-        if (FileSaver.Save(Global.skinStatePath, skinState, ref stateString)) {
+        if (FileSaver.Save(Global.skinStatePath, skinState, out stateString)) {
             Trollpants.CloudOnce.CloudVariables.SkinState = stateString;
             SingletonMonoBehaviour<AlletraCloud>.Instance.SaveToClousStorage();
             return true;

@@ -58,7 +58,7 @@ public class UserSettings
     public static Boolean SaveFile()
     {
         string stringData = null;
-        if (FileSaver.Save(Global.userSettingsPath, _data, ref stringData))
+        if (FileSaver.Save(Global.userSettingsPath, _data, out stringData))
         {
             Trollpants.CloudOnce.CloudVariables.PlayerSettings = stringData;
             SingletonMonoBehaviour<AlletraCloud>.Instance.SaveToClousStorage();

@@ -6,7 +6,7 @@ public class OptionWindow : MonoBehaviour {
 	private QuitWindow quitWindow;
 
 	public void Initialize() {
-		if (PlayerData.GetRecordingType () != PlayerData.eRecordingType.Nothing) {
+		if (PlayerData.GetRecordingType () != PlayerData.eRecordingType.Off) {
 			Everyplay.PauseRecording ();
 		}
 	}
@@ -14,7 +14,7 @@ public class OptionWindow : MonoBehaviour {
 	public void OnCloseButton() {
 		GameStateManager.ChangeGameState (GameStateManager.eState.InGame);
 		transform.localScale = Vector3.zero;
-		if (PlayerData.GetRecordingType () != PlayerData.eRecordingType.Nothing) {
+		if (PlayerData.GetRecordingType () != PlayerData.eRecordingType.Off) {
 			Everyplay.ResumeRecording ();
 		}
 	}

@@ -7,7 +7,7 @@ public class QuitWindow : MonoBehaviour {
 	}
 
 	public void OnQuitButton() {
-		if (PlayerData.GetRecordingType () != PlayerData.eRecordingType.Nothing) {
+		if (PlayerData.GetRecordingType () != PlayerData.eRecordingType.Off) {
 			StartCoroutine (IEStopRecording ());
 		} else {
 			if (GameInfomationManager.GameMode == PlayerData.eGameMode.SOLO) {

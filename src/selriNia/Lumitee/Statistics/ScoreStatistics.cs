@@ -304,7 +304,7 @@ public class ScoreStatistics
 			package.comboCountMax = lastScore.GetComboCountMax();
 		}
 
-		if (PlayerData.GetRecordingType() != PlayerData.eRecordingType.NONE)
+		if (PlayerData.GetRecordingType() != PlayerData.eRecordingType.Off)
 		{
 			package.postingMovieCount++;
 		}

@@ -61,7 +61,7 @@ public class GameStateManager : MonoBehaviour
 
     IEnumerator IEEveryplayStart()
     {
-        if (PlayerData.GetRecordingType() != PlayerData.eRecordingType.None)
+        if (PlayerData.GetRecordingType() != PlayerData.eRecordingType.Off)
         {
             if (PlayerData.GetRecordingType() == PlayerData.eRecordingType.FullOn
                 && Everyplay.FaceCamIsRecordingPermissionGranted())

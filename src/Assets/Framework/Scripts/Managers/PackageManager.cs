@@ -99,7 +99,7 @@ public static class PackageManager
     public static void SavePurchased()
     {
         string result = null;
-        if (FileSaver.Save(Global.purchasedPackagePath, purchasedPackageList, ref result))
+        if (FileSaver.Save(Global.purchasedPackagePath, purchasedPackageList, out result))
         {
             CloudVariables.PurchasedPackage = result;
             SingletonMonoBehaviour<AlletraCloud>.Instance.SaveToClousStorage();

@@ -238,7 +238,7 @@ public static class GameInfomationManager
     /// square = 四角を作ったブロックの数
     /// halfsquare = 通常得点の半分の得点
     ///</summary>
-    public static int AddScore(int square, int halfsquare)
+    public static int AddScore(int square, int halfsquare = 0)
     {
         int squarescore = square * scoreParameter.GetBasicPoint();
         int halfsquarepoint = halfsquare * scoreParameter.GetHalfSquarePoint();
@@ -492,7 +492,7 @@ public static class GameInfomationManager
     {
         String data = null;
 
-        if (FileSaver.Save(Global.GameLogPath, scoreList, ref data))
+        if (FileSaver.Save(Global.GameLogPath, scoreList, out data))
         {
             CloudVariables.GameHistory = data;
             AlletraCloud.Instance.SaveToClousStorage();
@@ -517,7 +517,7 @@ public static class GameInfomationManager
 
         List<OneGameScore> _newList = _list.Select(c => c).OrderByDescending(c => c.sequence).Take(20).ToList();
         string data = null;
-        if (FileSaver.Save(Global.GameLogPath, _newList, ref data))
+        if (FileSaver.Save(Global.GameLogPath, _newList, out data))
         {
             CloudVariables.GameHistory = data;
             AlletraCloud.Instance.SaveToClousStorage();

@@ -5,9 +5,10 @@ using System.Runtime.Serialization.Formatters.Binary;
 
 public static class FileSaver
 {
-	public static bool Save<T>(string fileName, T serializableObject, ref string cloudSaveData)
+	public static bool Save<T>(string fileName, T serializableObject, out string cloudSaveData)
 	{
 		bool result = false;
+		cloudSaveData = null;
 
 		//ファイルに保存
 		BinaryFormatter formatter = new BinaryFormatter();

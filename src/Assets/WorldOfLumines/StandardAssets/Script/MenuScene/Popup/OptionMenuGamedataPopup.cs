@@ -51,7 +51,7 @@ public class OptionMenuGamedataPopup : MonoBehaviour
 
         if (PlayerData.GetIsActiveCloudSave())
         {
-            SingletonMonoBehaviour<AlletraCloud>.Instance.DataBackUp(writeLog: false);
+            SingletonMonoBehaviour<AlletraCloud>.Instance.DataBackUp(ignore: false);
 
             TotalAnalytics.CustomEvent("UT_Client_DataUpload", "upload", true, TotalAnalytics.eType.All);
         }

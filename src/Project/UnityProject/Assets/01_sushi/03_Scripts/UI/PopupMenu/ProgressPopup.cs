@@ -111,4 +111,12 @@ public class ProgressPopup : MonoBehaviour {
 		progressRate.gameObject.SetActive(currentStatus == eStatus.Downloads || currentStatus == eStatus.DownloadsPackage );
 		statusMessage.text = statusMessageArray[(int)currentStatus];
 	}
+
+	/// <summary>
+	/// 状態の文字列を直接設定（インストール中のファイル名など）
+	/// </summary>
+	public void SetStatusText(string text)
+	{
+		statusMessage.text = text;
+	}
 }
