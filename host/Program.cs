@@ -174,7 +174,7 @@ public static class Program
 			var t = g.GetComponent<Text>();
 			if (t != null && t.enabled && !string.IsNullOrEmpty(t.text)) sb.AppendLine("  " + g.name + ": " + t.text.Replace("\n", " / "));
 			var i = g.GetComponent<Image>();
-			if (i != null && i.enabled && i.sprite != null) sb.AppendLine("  " + g.name + ": [" + i.sprite.name + (i.color.a < 1f ? $" alpha {i.color.a:F2}" : "") + "]");
+			if (i != null && i.enabled && (i.sprite != null || i.color.a > 0f && i.color.a < 1f)) sb.AppendLine("  " + g.name + ": [" + (i.sprite?.name ?? "blank") + (i.color.a < 1f ? $" alpha {i.color.a:F2}" : "") + "]");
 			var b = g.GetComponent<Button>();
 			if (b != null && b.enabled) sb.AppendLine("  " + g.name + ": (button" + (b.interactable ? "" : ", off") + ")");
 		}

@@ -23,7 +23,7 @@ public class LoadedBlockTests
 		Assert.True(grid.IsSquareBlock(1, 1));
 		Assert.False(grid.IsSquareBlock(3, 1));
 
-		grid[1, 1].ChangeBlockStatus(Block.Status.Move);
+		grid[0, 1].ChangeBlockStatus(Block.Status.Move);
 		Assert.False(grid.IsSquareBlock(1, 1));
 	}
 }
