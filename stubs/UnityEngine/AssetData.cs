@@ -108,15 +108,8 @@ namespace UnityEngine
 		public static GameObject ReadPrefab(JObject o, Func<string, Type, object> resolve)
 		{
 			Runtime.loadingDepth++;
-			int before = Runtime.loadingObjects.Count;
-			try { return Build(o, null, resolve); }
-			finally
-			{
-				Runtime.loadingDepth--;
-				foreach (var g in Runtime.loadingObjects.Skip(before)) g.sceneRef = default;
-				Runtime.loadingObjects.RemoveRange(before, Runtime.loadingObjects.Count - before);
-				if (Runtime.loadingDepth > 0) { }
-			}
+			try { return Runtime.MakePrefab(Build(o, null, resolve)); }
+			finally { Runtime.loadingDepth--; }
 		}
 
 		static GameObject Build(JObject o, Transform parent, Func<string, Type, object> resolve)

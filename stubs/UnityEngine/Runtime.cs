@@ -27,7 +27,15 @@ namespace UnityEngine
 
 		public static Action<Exception> OnException = e => Console.Error.WriteLine("Exception: " + e);
 
-		public static IEnumerable<GameObject> LiveGameObjects() => gameObjects.Where(g => !g.destroyed).ToList();
+		/// <summary>The objects of the loaded scenes (prefabs, which belong to no scene, are left out).</summary>
+		public static IEnumerable<GameObject> LiveGameObjects() => gameObjects.Where(g => !g.destroyed && g.sceneRef.data != null).ToList();
+
+		/// <summary>Makes an object built in code a prefab: an asset in no scene, never woken, that Instantiate copies.</summary>
+		public static GameObject MakePrefab(GameObject go)
+		{
+			foreach (var g in Hierarchy(go).ToList()) { g.sceneRef = default; loadingObjects.Remove(g); }
+			return go;
+		}
 		public static IEnumerable<Object> LiveObjects() => LiveGameObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components).Where(c => !c.destroyed && (!(c is Behaviour b) || b.enabled)).Cast<Object>().ToList();
 
 		/// <summary>Forget every object and scene (a new start of the player, used by tests).</summary>
