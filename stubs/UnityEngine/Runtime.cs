@@ -240,7 +240,7 @@ namespace UnityEngine
 			foreach (var mb in Running()) if (!mb.started && Running().Contains(mb)) { mb.started = true; Message(mb, "Start"); }
 			foreach (var mb in Running()) if (mb.started && IsRunning(mb)) Message(mb, "Update");
 			FrameTick?.Invoke();
-			foreach (var co in coroutines.ToList()) if (!co.done) co.Step();
+			foreach (var co in coroutines.ToList()) if (!co.done && co.lastFrame != Time.frameCount) co.Step();
 			foreach (var t in LiveGameObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<ITicking>()).ToList()) t.Tick();
 			foreach (var mb in Running()) if (mb.started && IsRunning(mb)) Message(mb, "LateUpdate");
 			foreach (var d in destroyQueue.Where(d => d.time <= Time.time + 1e-6f).ToList()) { destroyQueue.Remove(d); DestroyNow(d.obj); }
@@ -424,9 +424,12 @@ namespace UnityEngine
 			}
 		}
 
+		internal int lastFrame = -1;
+
 		internal void Step()
 		{
 			if (done || Waiting()) return;
+			lastFrame = Time.frameCount;
 			waitOn = null;
 			while (stack.Count > 0)
 			{
