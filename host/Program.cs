@@ -11,7 +11,10 @@ using UnityEngine.UI;
 
 public static class Program
 {
-	const string Help = "commands: tap [X Y] | swipe left|right|up|down | flick down | click NAME | type NAME TEXT | back | frames N | wait SECONDS | show | quit";
+	const string Help = "commands: tap [X Y] | swipe left|right|up|down | flick down | click NAME | type NAME TEXT | back | frames N | wait SECONDS | show | server stop|start | quit";
+
+	/// <summary>The patch server stand-in; the variable PATCH_SERVER_URL points the game's download URLs at it.</summary>
+	public static PatchServer Server;
 
 	public static int Main(string[] args)
 	{
@@ -20,13 +23,16 @@ public static class Program
 		{
 			if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
 			else if (args[i] == "--script" && i + 1 < args.Length) script = args[++i];
-			else if (args[i] == "--fresh") { }
-			else { Console.WriteLine("usage: Host [--data FOLDER] [--fresh] [--script FILE]\n" + Help); return 2; }
+			else if (args[i] == "--fresh" || args[i] == "--no-server") { }
+			else { Console.WriteLine("usage: Host [--data FOLDER] [--fresh] [--no-server] [--script FILE]\n" + Help); return 2; }
 		}
 		data = Path.GetFullPath(data ?? Path.Combine(Path.GetTempPath(), "game-host-data"));
 		if (args.Contains("--fresh") && Directory.Exists(data)) Directory.Delete(data, true);
+		CriAtomSource.PrintPlays = true;
+		StartPatchServer(!args.Contains("--no-server"));
 		Start(data);
 		Console.WriteLine("persistent data: " + data);
+		Console.WriteLine("patch server: " + Server.Url + (args.Contains("--no-server") ? " (not started)" : ""));
 		Console.WriteLine(Help);
 		Run(1);
 		var input = script != null ? new StreamReader(script) : Console.In;
@@ -55,6 +61,14 @@ public static class Program
 		SceneManager.LoadScene("SplashScene");
 	}
 
+	/// <summary>Chooses the patch server's port and points the game at it; starts it unless told not to.</summary>
+	public static void StartPatchServer(bool start)
+	{
+		Server = new PatchServer();
+		Environment.SetEnvironmentVariable("PATCH_SERVER_URL", Server.Url);
+		if (start) Server.Start();
+	}
+
 	public static void Run(int frames) { for (int i = 0; i < frames; i++) Runtime.Frame(); }
 	public static void Wait(float seconds) { Run(Math.Max(1, (int)Math.Ceiling(seconds / Time.deltaTime))); }
 
@@ -73,6 +87,7 @@ public static class Program
 			case "type": SetText(w[1], w.Length > 2 ? w[2] : ""); break;
 			case "back": Input.PressKey(KeyCode.Escape); Run(1); break;
 			case "show": Console.Write(Show()); break;
+			case "server": if (w.Length > 1 && w[1] == "stop") Server.Stop(); else Server.Start(); break;
 			default: Console.WriteLine(Help); return true;
 		}
 		return true;

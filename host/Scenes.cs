@@ -35,6 +35,7 @@ public static partial class Scenes
 		root.AddComponent<OutGameScene>();
 		var barrier = Build.Canvas("SceneBarrier");
 		barrier.AddComponent<Image>().color = Color.clear;
+		OutGameManagers();
 	}
 
 	/// <summary>An additive out-game UI scene: its AddSceneTool (with the scene's staging events) on a canvas.</summary>

@@ -96,7 +96,7 @@ namespace UnityEngine
 			if (t == typeof(Color32)) return new Color32((byte)v["r"], (byte)v["g"], (byte)v["b"], (byte?)v["a"] ?? 255);
 			if ((t.IsClass || (t.IsValueType && !t.IsPrimitive)) && v is JObject o && t != typeof(string) && t != typeof(decimal) && t != typeof(DateTime))
 			{
-				var x = Activator.CreateInstance(t, true);
+				var x = t.IsClass && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null ? System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t) : Activator.CreateInstance(t, true);
 				if (t.IsClass) Runtime.InitSerialized(x);
 				Populate(x, o, resolve);
 				return x;
@@ -251,11 +251,12 @@ namespace UnityEngine
 		public static void UnloadAllAssetBundles(bool unloadAllObjects) { loaded.Clear(); }
 	}
 
-	/// <summary>A real HTTP GET (HttpClient); done when the answer has come.</summary>
+	/// <summary>A real HTTP GET (HttpClient); done from the next frame on, once the answer has come (the frame waits for it).</summary>
 	public class WWW : IDisposable, IEnumerator, IsDoneSource
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 		readonly Task task;
+		readonly int frame = Time.frameCount;
 		public string url { get; }
 		public byte[] bytes { get; private set; } = new byte[0];
 		public string error { get; private set; }
@@ -273,7 +274,7 @@ namespace UnityEngine
 				catch (Exception e) { error = e.InnerException?.Message ?? e.Message; }
 			});
 		}
-		public bool isDone => task.IsCompleted;
+		public bool isDone => Time.frameCount > frame && task.Wait(TimeSpan.FromSeconds(31));
 		bool IsDoneSource.IsDone => isDone;
 		public float progress => isDone ? 1f : 0f;
 		public int bytesDownloaded => bytes.Length;

@@ -61,6 +61,8 @@ namespace UnityEngine
 			}
 		}
 		static void Set(string key, string v) { Values[key] = v; Save(); }
+		/// <summary>Read the file again at the next use (a new start of the player).</summary>
+		internal static void Reload() { values = null; }
 		public static void Save() { Directory.CreateDirectory(Path.GetDirectoryName(FilePath)); File.WriteAllText(FilePath, Newtonsoft.Json.JsonConvert.SerializeObject(Values)); }
 		public static bool HasKey(string key) => Values.ContainsKey(key);
 		public static void DeleteKey(string key) { Values.Remove(key); Save(); }

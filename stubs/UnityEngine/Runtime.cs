@@ -41,11 +41,13 @@ namespace UnityEngine
 		/// <summary>Forget every object and scene (a new start of the player, used by tests).</summary>
 		public static void Reset()
 		{
+			foreach (var g in gameObjects.Where(g => g.sceneRef.data != null)) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
 			gameObjects.Clear(); behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear(); loadingObjects.Clear();
 			loadingDepth = 0; fixedAccumulator = 0;
 			SceneManager.Reset();
 			Time.Reset();
 			Input.Reset();
+			PlayerPrefs.Reload();
 		}
 
 		internal static void Register(GameObject go, bool withTransform)
@@ -353,6 +355,7 @@ namespace UnityEngine
 		{
 			if (v == null || depth > 7) return v;
 			if (v is Object) return map.TryGetValue(v, out var m) ? m : v;
+			if (v is Delegate d && d.Target is Object o && map.TryGetValue(o, out var to)) return Delegate.CreateDelegate(d.GetType(), to, d.Method);
 			var t = v.GetType();
 			if (t.IsArray)
 			{

@@ -1,7 +1,8 @@
 using System.IO;
+using System.Reflection;
 using UnityEngine.SceneManagement;
 
-/// <summary>Starts the game as the host does, on an emptied persistent-data folder.</summary>
+/// <summary>Starts the game as the host does, on an emptied persistent-data folder, with the patch server stand-in running.</summary>
 public static class Player
 {
 	// Global keeps the folder's paths in static fields, as on a device: one folder for every test, emptied at each start
@@ -9,6 +10,9 @@ public static class Player
 
 	public static string Start()
 	{
+		if (Program.Server == null) Program.StartPatchServer(true);
+		// GlobalInitializer runs its start once a process (as its own ReStart does, the flag is cleared for a fresh start)
+		typeof(GlobalInitializer).GetField("done", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		if (Directory.Exists(DataDir)) Directory.Delete(DataDir, true);
 		Program.Start(DataDir);
 		return DataDir;

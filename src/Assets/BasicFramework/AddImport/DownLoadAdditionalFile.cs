@@ -77,8 +77,6 @@ public class DownLoadAdditionalFile : SingletonMonoBehaviour<DownLoadAdditionalF
 	{
 		if (downloadFileList.Count < 1)
 		{
-			FileDownloader.CloseProgressBar();
-
 			//全てのダウンロードが終わったら書き込み処理へ
 			InstallDownLoadedFile();
 
@@ -143,7 +141,15 @@ public class DownLoadAdditionalFile : SingletonMonoBehaviour<DownLoadAdditionalF
 			progress.SetStatusText( item.pair.Key.name );
 			progress.SetValue( progressRate );
 			yield return null;
+
+			if ( item.pair.Key.type == AdditionalFileVersion.eFileType.zip )
+				InstallSoundFile( item.pair.Key, item.pair.Value );
+			else
+				FileTools.CopyToUnderDir( item.pair.Value, Path.GetDirectoryName( AdditionalFileVersionManager.FilePath( item.pair.Key ) ) );
 		}
+
+		FileDownloader.CloseProgressBar();
+		fileDownloadCallBack( true );
 	}
 
 	/// <summary>

@@ -31,22 +31,22 @@ public static class EnvironmentManager
 	/// <summary>
 	/// DATAディレクトリまでのURLの定数
 	/// </summary>
-	const string ServerBaseUrl = "http://patch.cdn.example/DATA";
+	static readonly string ServerBaseUrl = (System.Environment.GetEnvironmentVariable("PATCH_SERVER_URL") ?? "http://patch.cdn.example") + "/DATA";
 
 	/// <summary>
 	/// ダウンロードディレクトリまでのURLの定数　format
 	/// </summary>
-	const string DownloadBaseUrl = "http://patch.cdn.example/DATA/{0}/a";
+	static readonly string DownloadBaseUrl = ServerBaseUrl + "/{0}/a";
 
 	/// <summary>
 	/// バージョン取得URLの定数　format
 	/// </summary>
-	const string DownloadListUrl = "http://patch.cdn.example/DATA/{0}/a/version_list.dat";
+	static readonly string DownloadListUrl = ServerBaseUrl + "/{0}/a/version_list.dat";
 
 	/// <summary>
 	/// バージョン取得URLの定数
 	/// </summary>
-	public const string VersionPath = "http://patch.cdn.example/DATA/alletra1.2.16";
+	public static readonly string VersionPath = ServerBaseUrl + "/alletra1.2.16";
 
 	/// <summary>
 	/// 初期化する（常に成功）

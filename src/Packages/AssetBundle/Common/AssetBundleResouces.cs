@@ -42,6 +42,7 @@ public static class AssetBundleResouces
 
         if (!InitMasterAssets())
         {
+            doneInit = false;
             return false;
         }
 

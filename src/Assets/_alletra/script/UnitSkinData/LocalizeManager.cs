@@ -53,7 +53,7 @@ public static class LocalizeManager {
 
 		int key = PlayerPrefs.GetInt( prefsKey , (int)ret  );
 
-		return ret;
+		return (SystemLanguage)key;
 		
 
 
