@@ -11,26 +11,28 @@ using UnityEngine.UI;
 
 public static class Program
 {
-	const string Help = "commands: tap [X Y] | swipe left|right|up|down | flick down | click NAME | type NAME TEXT | back | frames N | wait SECONDS | show | server stop|start | quit";
+	const string Help = "commands: tap [X Y] | swipe left|right|up|down | flick down | click NAME [N] | type NAME TEXT|VALUE | back | frames N | wait SECONDS | show | server stop|start | quit";
 
 	/// <summary>The patch server stand-in; the variable PATCH_SERVER_URL points the game's download URLs at it.</summary>
 	public static PatchServer Server;
 
 	public static int Main(string[] args)
 	{
-		string data = Environment.GetEnvironmentVariable("GAME_DATA_DIR"), script = null;
+		string data = Environment.GetEnvironmentVariable("GAME_DATA_DIR"), script = null, scene = "SplashScene";
 		for (int i = 0; i < args.Length; i++)
 		{
 			if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
 			else if (args[i] == "--script" && i + 1 < args.Length) script = args[++i];
+			else if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
+			else if (args[i] == "--seed" && i + 1 < args.Length) UnityEngine.Random.InitState(int.Parse(args[++i]));
 			else if (args[i] == "--fresh" || args[i] == "--no-server") { }
-			else { Console.WriteLine("usage: Host [--data FOLDER] [--fresh] [--no-server] [--script FILE]\n" + Help); return 2; }
+			else { Console.WriteLine("usage: Host [--data FOLDER] [--fresh] [--no-server] [--script FILE] [--scene NAME] [--seed N]\n" + Help); return 2; }
 		}
 		data = Path.GetFullPath(data ?? Path.Combine(Path.GetTempPath(), "game-host-data"));
 		if (args.Contains("--fresh") && Directory.Exists(data)) Directory.Delete(data, true);
 		CriAtomSource.PrintPlays = true;
 		StartPatchServer(!args.Contains("--no-server"));
-		Start(data);
+		Start(data, scene);
 		Console.WriteLine("persistent data: " + data);
 		Console.WriteLine("patch server: " + Server.Url + (args.Contains("--no-server") ? " (not started)" : ""));
 		Console.WriteLine(Help);
@@ -48,8 +50,8 @@ public static class Program
 		return 0;
 	}
 
-	/// <summary>Sets the player up as Unity would at launch: data folders, scenes, the first scene.</summary>
-	public static void Start(string persistentData)
+	/// <summary>Sets the player up as Unity would at launch: data folders, scenes, the first scene (another scene: as the editor opens it).</summary>
+	public static void Start(string persistentData, string firstScene = "SplashScene")
 	{
 		Runtime.Reset();
 		Application.persistentDataPath = persistentData;
@@ -58,7 +60,7 @@ public static class Program
 		Scenes.Register();
 		SceneManager.sceneLoaded += (s, m) => Console.WriteLine("[scene] loaded " + s.name + (m == LoadSceneMode.Additive ? " (additive)" : ""));
 		SceneManager.sceneUnloaded += s => Console.WriteLine("[scene] unloaded " + s.name);
-		SceneManager.LoadScene("SplashScene");
+		SceneManager.LoadScene(firstScene);
 	}
 
 	/// <summary>Chooses the patch server's port and points the game at it; starts it unless told not to.</summary>
@@ -134,11 +136,19 @@ public static class Program
 		EventSystem.PointerOverUI = false;
 	}
 
+	/// <summary>Clicks the topmost button, toggle or click handler of that name that a touch reaches ("NAME N": the N-th of that name on the screen).</summary>
 	public static bool Click(string name)
 	{
-		var b = Active<Selectable>().LastOrDefault(x => x.name == name);
+		var w = name.Split(' ');
+		int n = w.Length > 1 && int.TryParse(w[^1], out var i) ? i : 0;
+		if (n > 0) name = string.Join(" ", w[..^1]);
+		// as a touch reaches it: not under a group that blocks touches, the canvas drawn on top last
+		var named = Active<MonoBehaviour>().Where(x => x.name == name && (x is Selectable || x is IPointerClickHandler) && x.GetComponentsInParent<CanvasGroup>().All(cg => cg.blocksRaycasts))
+			.OrderBy(x => x.GetComponentInParent<Canvas>()?.sortingOrder ?? 0).ToList();
+		var b = n > 0 ? named.ElementAtOrDefault(n - 1) : named.LastOrDefault();
 		if (b is Toggle t) t.isOn = !t.isOn;
 		else if (b is Button button) button.OnPointerClick(new PointerEventData());
+		else if (b is IPointerClickHandler h) h.OnPointerClick(new PointerEventData());
 		else return false;
 		Run(1);
 		return true;
@@ -146,8 +156,10 @@ public static class Program
 
 	static void SetText(string name, string text)
 	{
+		var s = Active<Slider>().LastOrDefault(x => x.name == name);
+		if (s != null) { s.value = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture); Run(1); return; }
 		var f = Active<InputField>().LastOrDefault(x => x.name == name);
-		if (f == null) { Console.WriteLine("no active input field named " + name); return; }
+		if (f == null) { Console.WriteLine("no active input field or slider named " + name); return; }
 		f.text = text;
 		f.onEndEdit.Invoke(text);
 		Run(1);
@@ -158,7 +170,22 @@ public static class Program
 	static IEnumerable<GameObject> Visible()
 	{
 		var scenes = Enumerable.Range(0, SceneManager.sceneCount).Select(SceneManager.GetSceneAt).ToList();
-		return scenes.SelectMany(s => s.GetRootGameObjects()).Concat(Runtime.LiveGameObjects().Where(g => g.scene.name == "DontDestroyOnLoad" && g.transform.parent == null)).SelectMany(Walk).Where(g => g.activeInHierarchy && (g.GetComponentInParent<CanvasGroup>()?.alpha ?? 1f) > 0f);
+		return scenes.SelectMany(s => s.GetRootGameObjects()).Concat(Runtime.LiveGameObjects().Where(g => g.scene.name == "DontDestroyOnLoad" && g.transform.parent == null)).SelectMany(Walk).Where(g => g.activeInHierarchy && (g.GetComponentInParent<CanvasGroup>()?.alpha ?? 1f) > 0f && g.transform.lossyScale.x != 0f && !Clipped(g));
+	}
+
+	/// <summary>Wholly outside the rect of a mask above it (a scroll view's viewport): not seen.</summary>
+	static bool Clipped(GameObject g)
+	{
+		if (!(g.transform is RectTransform rt)) return false;
+		var (x, y, w, h) = WorldRect(rt);
+		return g.GetComponentsInParent<UIBehaviour>().Any(m => (m is Mask || m is RectMask2D) && m.gameObject != g && m.transform is RectTransform mr
+			&& WorldRect(mr) is var (mx, my, mw, mh) && (x + w <= mx || mx + mw <= x || y + h <= my || my + mh <= y));
+	}
+	static (float x, float y, float w, float h) WorldRect(RectTransform rt)
+	{
+		var s = rt.lossyScale; var c = rt.position;
+		float w = rt.sizeDelta.x * s.x, h = rt.sizeDelta.y * s.y;
+		return (c.x - w * rt.pivot.x, c.y - h * rt.pivot.y, w, h);
 	}
 	public static List<T> Active<T>() => Visible().SelectMany(g => g.GetComponents<T>()).Where(c => !(c is Behaviour b) || b.enabled).ToList();
 
@@ -174,7 +201,7 @@ public static class Program
 	{
 		var list = Visible().ToList();
 		return list.Where((g, i) => g.transform is RectTransform rt && Contains(rt, p)
-				&& (g.GetComponent<Graphic>()?.raycastTarget == true || g.GetComponent<Selectable>() != null)
+				&& (g.GetComponent<Graphic>() is Graphic gr && gr.enabled && gr.raycastTarget || g.GetComponent<Selectable>() != null)
 				&& g.GetComponentsInParent<CanvasGroup>().All(cg => cg.blocksRaycasts))
 			.OrderBy(g => g.GetComponentInParent<Canvas>()?.sortingOrder ?? 0).ThenBy(g => list.IndexOf(g)).LastOrDefault();
 	}
@@ -184,7 +211,7 @@ public static class Program
 		var sb = new System.Text.StringBuilder();
 		var scenes = Enumerable.Range(0, SceneManager.sceneCount).Select(SceneManager.GetSceneAt).Select(s => s.name).ToList();
 		sb.AppendLine("== scenes: " + string.Join(", ", scenes) + "  (time " + Time.time.ToString("F1") + "s)");
-		foreach (var g in Visible())
+		foreach (var g in Visible().Where(g => !Scenes.Unlisted(g)))
 		{
 			var t = g.GetComponent<Text>();
 			if (t != null && t.enabled && !string.IsNullOrEmpty(t.text)) sb.AppendLine("  " + g.name + ": " + t.text.Replace("\n", " / "));
@@ -192,7 +219,14 @@ public static class Program
 			if (i != null && i.enabled && (i.sprite != null || i.color.a > 0f && i.color.a < 1f)) sb.AppendLine("  " + g.name + ": [" + (i.sprite?.name ?? "blank") + (i.color.a < 1f ? $" alpha {i.color.a:F2}" : "") + "]");
 			var b = g.GetComponent<Button>();
 			if (b != null && b.enabled) sb.AppendLine("  " + g.name + ": (button" + (b.interactable ? "" : ", off") + ")");
+			var tg = g.GetComponent<Toggle>();
+			if (tg != null && tg.enabled) sb.AppendLine("  " + g.name + ": (toggle " + (tg.isOn ? "on" : "off") + ")");
+			var sl = g.GetComponent<Slider>();
+			if (sl != null && sl.enabled) sb.AppendLine("  " + g.name + ": (slider " + sl.value + ")");
 		}
+		Scenes.ShowTestScenes(sb);
+		sb.Append(Scenes.ShowGame());
+		sb.Append(Scenes.ShowResult());
 		return sb.ToString();
 	}
 }

@@ -14,6 +14,7 @@ public static partial class Scenes
 		var ground = Build.Image(popup, "PopupGround", null, Screen.width, Screen.height);
 		ground.color = new Color(0f, 0f, 0f, 0.5f);
 		popup.AddComponent<PopupMenuLoader>().Set("popupCanvas", popup.GetComponent<Canvas>()).Set("popupGroundImage", ground).Set("popupDialogPref", DialogPrefab());
+		Popups(popup);
 
 		var sound = new GameObject("PlaySoundManager");
 		var handler = sound.AddComponent<SoundSequenceHandler>();

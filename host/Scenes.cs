@@ -12,7 +12,11 @@ public static partial class Scenes
 		var s = SceneManager.Setups;
 		s["SplashScene"] = Splash;
 		s["OutGameScene"] = OutGame;
-		s["UITitleScene"] = () => UIScene("UITitleScene", false, false);
+		RegisterTestScenes(s);
+		OutGameUI(s);
+		Result(s);
+		s["Game"] = Game;
+		s["UISingleSkinScene"] = SingleSkinScene;
 	}
 
 	static void Splash()
@@ -34,6 +38,7 @@ public static partial class Scenes
 		var root = new GameObject("OutGameScene");
 		root.AddComponent<OutGameScene>();
 		var barrier = Build.Canvas("SceneBarrier");
+		barrier.GetComponent<Canvas>().sortingOrder = 90;
 		barrier.AddComponent<Image>().color = Color.clear;
 		OutGameManagers();
 	}

@@ -209,7 +209,7 @@ namespace UnityEngine
 		}
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path) => new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) };
 		public static AssetBundle LoadFromMemory(byte[] data) => LoadFromMemory(data, "memory");
-		static AssetBundle LoadFromMemory(byte[] data, string name)
+		internal static AssetBundle LoadFromMemory(byte[] data, string name)
 		{
 			if (loaded.Any(b => b.name == name)) { Debug.LogError("The AssetBundle '" + name + "' can't be loaded because another AssetBundle with the same files is already loaded."); return null; }
 			var b = new AssetBundle { name = name, assets = JObject.Parse(System.Text.Encoding.UTF8.GetString(data)) };
@@ -279,7 +279,9 @@ namespace UnityEngine
 		public float progress => isDone ? 1f : 0f;
 		public int bytesDownloaded => bytes.Length;
 		public string text => System.Text.Encoding.UTF8.GetString(bytes);
-		public AssetBundle assetBundle => isDone && error == null ? AssetBundle.LoadFromMemory(bytes) : null;
+		AssetBundle bundle;
+		/// <summary>The bundle of the answer, loaded once and named after the URL's file (each bundle file has its own name).</summary>
+		public AssetBundle assetBundle => bundle ?? (bundle = isDone && error == null ? AssetBundle.LoadFromMemory(bytes, Path.GetFileName(new Uri(url).AbsolutePath)) : null);
 		public Texture2D texture => new Texture2D(1, 1);
 		public void Dispose() { }
 		object IEnumerator.Current => null;

@@ -9,7 +9,9 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float time { get; private set; }
-		public static float deltaTime => Application.targetFrameRate > 0 ? 1f / Application.targetFrameRate : 1f / 60f;
+		/// <summary>The frame's step; inside FixedUpdate the fixed step, as in Unity.</summary>
+		public static float deltaTime => inFixedStep ? fixedDeltaTime : Application.targetFrameRate > 0 ? 1f / Application.targetFrameRate : 1f / 60f;
+		internal static bool inFixedStep;
 		public static float unscaledDeltaTime => deltaTime;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1f;
@@ -156,6 +158,7 @@ namespace UnityEngine
 		public static void Assert(bool condition, object message) { if (!condition) Console.Error.WriteLine("Assertion failed: " + message); }
 	}
 
-	public static class GUI { public static void Label(Rect position, string text) { } }
-	public static class GUILayout { public class GUILayoutOption { } public static void Label(string text, params GUILayoutOption[] options) { } }
+	/// <summary>Immediate-mode GUI: nothing is drawn; the labels are kept in Drawn (the host calls OnGUI and prints them).</summary>
+	public static class GUI { public static readonly List<string> Drawn = new List<string>(); public static void Label(Rect position, string text) { Drawn.Add(text); } }
+	public static class GUILayout { public class GUILayoutOption { } public static void Label(string text, params GUILayoutOption[] options) { GUI.Drawn.Add(text); } }
 }

@@ -237,7 +237,9 @@ namespace UnityEngine
 			while (fixedAccumulator >= Time.fixedDeltaTime - 1e-6f)
 			{
 				fixedAccumulator -= Time.fixedDeltaTime;
+				Time.inFixedStep = true;
 				foreach (var mb in Running()) if (mb.started) Message(mb, "FixedUpdate");
+				Time.inFixedStep = false;
 			}
 			foreach (var mb in Running()) if (!mb.started && Running().Contains(mb)) { mb.started = true; Message(mb, "Start"); }
 			foreach (var mb in Running()) if (mb.started && IsRunning(mb)) Message(mb, "Update");

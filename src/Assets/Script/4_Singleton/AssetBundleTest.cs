@@ -5,14 +5,15 @@ using UnityEngine.UI;
 public class AssetBundleTest : MonoBehaviour
 {
     public Image image;
+    static readonly string ServerUrl = System.Environment.GetEnvironmentVariable("PATCH_SERVER_URL") ?? "http://203.0.113.56";
 
 	public void OnLoadImage()
     {
-            StartCoroutine(DownloadAndCache("http://203.0.113.56/AssetBundleTest/iOS", "bg_title_01", 0));
+            StartCoroutine(DownloadAndCache(ServerUrl + "/AssetBundleTest/iOS", "bg_title_01", 0));
     }
     public void OnLoadImage2()
     {
-        StartCoroutine(DownloadAndCache("http://203.0.113.56/AssetBundleTest/bg", "bg_title_01", 0));
+        StartCoroutine(DownloadAndCache(ServerUrl + "/AssetBundleTest/bg", "bg_title_01", 0));
     }
 
     IEnumerator DownloadAndCache(string bundleURL, string assetName, int version)
@@ -33,7 +34,7 @@ public class AssetBundleTest : MonoBehaviour
                 var bundleNames = bundleManifest.GetAllAssetBundles();
                 foreach (var bundleName in bundleNames)
                 {
-                    var downLoad = new WWW("http://203.0.113.56/AssetBundleTest/" + bundleName);
+                    var downLoad = new WWW(ServerUrl + "/AssetBundleTest/" + bundleName);
                     yield return downLoad;
                     AssetBundle assetBundle = downLoad.assetBundle;
                     var nameList = assetBundle.GetAllAssetNames();

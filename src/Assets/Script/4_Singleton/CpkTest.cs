@@ -7,7 +7,7 @@ using UnityEngine.UI;
 public class CpkTest : MonoBehaviour
 {
     #region URL
-    const string RemoteUrl = "http://203.0.113.56/AssetBundleTest/";
+    static readonly string RemoteUrl = (System.Environment.GetEnvironmentVariable("PATCH_SERVER_URL") ?? "http://203.0.113.56") + "/AssetBundleTest/";
     const string ImageFilename = "bg/bg_title_01.png";
     const string CpkFilename = "test.cpk";
     #endregion URL

@@ -56,6 +56,8 @@ public class AchievementsPopup : MonoBehaviour
                 yield return req;
 
                 AssetBundle bundle = req.assetBundle;
+                // 未購入でファイルのないパッケージは飛ばす
+                if (bundle == null) continue;
                 string atlasName = GetAchievementIconAtlasName(package.Id);
 
                 AssetBundleRequest bundleReq = bundle.LoadAssetWithSubAssetsAsync<Sprite>(atlasName);

@@ -245,7 +245,7 @@ public class InputScreen : MonoBehaviour {
 
 	private void SetNowSwipePosition(Vector2 nowPosition){
 		// 何グリッド動かしたか
-		var dx = touchPosition.x - nowPosition.x;
+		var dx = nowPosition.x - touchPosition.x;
 		var unit = grid.unitSize * swipeSensivity;
 		int moveGridX = (int)(dx / unit);
 		//動かさないくらいなら処理を行わない

@@ -88,9 +88,10 @@ public class UISingleSkinScene : MonoBehaviour,IUIScene
     
         SetBackImage(idx);
         SetLogoImage(idx);
+        selector.snapIndex = idx;
+        currentIndex = idx;
         SetSkinId(skinId);
 
-        selector.snapIndex = idx;
         SetPackageIntro(idx);
         var view = singleSkinListViewList[idx];
         singleSkinView.SetSkinInfo(skinId, view.GetSkinIconBySkinId(skinId), SkinManager.GetUnclockInfoBySkinId(skinId));
