@@ -2,7 +2,8 @@
 // background and logo, clear rate (solo) or round (endless), time, score and hi-score counting up, the lumi stars and
 // the cleared-skin slider (animator clips whose events step them), and the avatar's EXP and level-up panel over it.
 // The reward: the avatar/skin rewards sliding in one by one, then the lumi rewards' titles in rows of five.
-// Neither shows the common menu (useFooter/useHeader off): the result unloads it, mode select loads it anew. Art is blank.
+// Neither shows the common menu (useFooter/useHeader off): the result unloads the one the game faded out, and the
+// screen after the reward (mode select, single skin) loads it anew. Art is blank.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -65,9 +66,8 @@ public static partial class Scenes
 		var score = Counter(info, "Score", 0, 170);
 		Build.Text(info, "HiScoreLabel", "HI-SCORE", -200, 90);
 		var hiScore = Counter(info, "HiScore", 1, 90);
-		// the lumi stars: one an event, up to the game's lumi
+		// the lumi stars: one lit an event, up to the game's lumi
 		var lumi = Build.Node(info, "Lumi", 600, 100, 0, 0);
-		for (int i = 1; i <= 5; i++) Build.Node(lumi, "Star" + i, 80, 80, -240 + (i - 1) * 120, 0);
 		EventClip(lumi, "StarArray", 1.8f, Enumerable.Range(0, 6).Select(i => 0.3f * i).ToArray());
 		view.Set("percentNumberText", percent).Set("roundNumberText", round).Set("playTimeText", time).Set("scoreText", score).Set("highScoreText", hiScore)
 			.Set("lumiCounter", lumi.AddComponent<LumiCountStoper>()).Set("slideStoper", stoper).Set("resultSkin", skin);

@@ -68,6 +68,11 @@ public class CommonMenuScene : MonoBehaviour
 			instance.footer.SetActive(useFooter);
 		}
 
+		// ゲーム開始時に消したメニューは、アウトゲームの画面に戻ったら再び表示する
+		if (SceneChanger.CurrentScene != SceneChanger.eScene.Game && instance.effectCoroutine == null) {
+			instance.EndEffect(true);
+		}
+
 		ChangeButtonImage(true);
 	}
 

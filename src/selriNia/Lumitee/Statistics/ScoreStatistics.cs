@@ -35,7 +35,7 @@ public class ScoreStatistics
 
 		public override int GetHashCode()
 		{
-			return (packageId*100000) + (((int)gameMode)*10000) + (((int)gameLevel)*1000) + (skinId);
+			return (packageId*100000) + (((int)gameMode)*10000) + (((int)gameLevel)*1000) + (gameMode == PlayerData.eGameMode.SINGLE_SKIN ? skinId : 0);
 		}
 
 		public bool Equals(PackageDetailKey other)
