@@ -261,7 +261,7 @@ public static partial class Scenes
 		return Runtime.MakePrefab(root);
 	}
 
-	/// <summary>Game data: the cloud backup toggle and the restore button.</summary>
+	/// <summary>Game data: the sign-in button (its label shows the signed-in state), the cloud backup toggle and the restore button.</summary>
 	static GameObject GameDataPrefab()
 	{
 		var root = Build.Node(null, "OptionMenuGamedataPopup", 1000, 1700);
@@ -269,6 +269,10 @@ public static partial class Scenes
 		Build.Button(root, "BackButton", data.OnBack, 200, 80, -380, 800);
 		Build.Button(root, "CloseButton", data.OnClose, 200, 80, 380, 800);
 		Build.Button(root, "GameDataDownloadButton", data.OnGameDataDownloadButton, 800, 100, 0, 0);
+		var signIn = Build.Button(root, "SignInButton", null, 800, 100, 0, 500);
+		var sign = signIn.gameObject.AddComponent<AlletraGoogleSignInOut>();
+		signIn.onClick.AddListener(sign.OnClickGPGSButton);
+		sign.Set("offObject", Build.Text(signIn.gameObject, "SignInLabel", "Sign in").gameObject).Set("onObject", Build.Text(signIn.gameObject, "SignOutLabel", "Sign out").gameObject).Set("button", signIn);
 		var cloud = StateToggle(root, "CloudSave", 300, "Off", "On");
 		cloud.enabled = false;
 		data.Set("activeCloudSaveToggle", cloud);

@@ -3,7 +3,8 @@
 // The platform services are not rebuilt. The stand-in starts signed out; a sign-in that the game asks for
 // succeeds (as a player who accepts the platform's sign-in). The cloud variables, the saved snapshot, the
 // submitted scores and the unlocked achievements are kept in "cloudonce.json" under
-// Application.persistentDataPath. Completion callbacks are delivered at once.
+// Application.persistentDataPath. Completion callbacks are delivered at once. A new start of the player is a new
+// session: signed out again, the listeners gone.
 using System;
 using UnityEngine.Events;
 using Trollpants.CloudOnce.Internal;
@@ -18,6 +19,12 @@ namespace Trollpants.CloudOnce
 		public static event UnityAction<bool> OnCloudLoadComplete;
 
 		public static bool IsSignedIn => CloudState.Current.signedIn;
+
+		/// <summary>A new start of the player (the engine's reset) has no listeners yet.</summary>
+		static Cloud()
+		{
+			UnityEngine.Runtime.NewStart += () => { OnInitializeComplete = null; OnSignedInChanged = null; OnCloudSaveComplete = null; OnCloudLoadComplete = null; };
+		}
 
 		/// <summary>Starts the service; signs in when autoSignIn is asked, then loads the cloud save when autoCloudLoad is asked.</summary>
 		public static void Initialize(bool cloudSave, bool autoSignIn, bool autoCloudLoad)

@@ -48,6 +48,9 @@ namespace Trollpants.CloudOnce
 			}
 		}
 
+		/// <summary>A new start of the player (the engine's reset) reads the state again from the file, signed out.</summary>
+		static CloudState() { Runtime.NewStart += () => current = null; }
+
 		internal static void Log(string message) { Console.WriteLine("[CloudOnce] " + message); }
 
 		void Write()

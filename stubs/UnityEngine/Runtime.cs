@@ -48,7 +48,12 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			PlayerPrefs.Reload();
+			AssetBundle.UnloadAllAssetBundles(false);
+			NewStart?.Invoke();
 		}
+
+		/// <summary>A new start of the player (Reset): the plug-in stand-ins drop what lived only in the last one.</summary>
+		internal static event Action NewStart;
 
 		internal static void Register(GameObject go, bool withTransform)
 		{

@@ -30,10 +30,13 @@ public class AlletraCloud : SingletonMonoBehaviour<AlletraCloud>
 
             public string Data;
 
-            public DataQueue(string fileName, string data)
+            public Action<string> SetCloudData;
+
+            public DataQueue(string fileName, string data, Action<string> setCloudData)
             {
                 FileName = fileName;
                 Data = data;
+                SetCloudData = setCloudData;
             }
         }
 
@@ -70,15 +73,15 @@ public class AlletraCloud : SingletonMonoBehaviour<AlletraCloud>
         private void AddDataQueue(out Queue<DataQueue> queues)
         {
             queues = new Queue<DataQueue>();
-            queues.Enqueue(new DataQueue(Global.playerDataPath, CloudVariables.PlayerData));
-            queues.Enqueue(new DataQueue(Global.GameLogPath, CloudVariables.GameHistory));
-            queues.Enqueue(new DataQueue(Global.statisticsDataPath, CloudVariables.GameStatistics));
-            queues.Enqueue(new DataQueue(Global.packageStateDataPath, CloudVariables.PackageState));
-            queues.Enqueue(new DataQueue(Global.downloadVersionFilePath, CloudVariables.DownloadVersion));
-            queues.Enqueue(new DataQueue(Global.purchasedPackagePath, CloudVariables.PurchasedPackage));
-            queues.Enqueue(new DataQueue(Global.AchievementStatePath, CloudVariables.AchievementState));
-            queues.Enqueue(new DataQueue(Global.skinStatePath, CloudVariables.SkinState));
-            queues.Enqueue(new DataQueue(Global.userSettingsPath, CloudVariables.PlayerSettings));
+            queues.Enqueue(new DataQueue(Global.playerDataPath, CloudVariables.PlayerData, d => CloudVariables.PlayerData = d));
+            queues.Enqueue(new DataQueue(Global.GameLogPath, CloudVariables.GameHistory, d => CloudVariables.GameHistory = d));
+            queues.Enqueue(new DataQueue(Global.statisticsDataPath, CloudVariables.GameStatistics, d => CloudVariables.GameStatistics = d));
+            queues.Enqueue(new DataQueue(Global.packageStateDataPath, CloudVariables.PackageState, d => CloudVariables.PackageState = d));
+            queues.Enqueue(new DataQueue(Global.downloadVersionFilePath, CloudVariables.DownloadVersion, d => CloudVariables.DownloadVersion = d));
+            queues.Enqueue(new DataQueue(Global.purchasedPackagePath, CloudVariables.PurchasedPackage, d => CloudVariables.PurchasedPackage = d));
+            queues.Enqueue(new DataQueue(Global.AchievementStatePath, CloudVariables.AchievementState, d => CloudVariables.AchievementState = d));
+            queues.Enqueue(new DataQueue(Global.skinStatePath, CloudVariables.SkinState, d => CloudVariables.SkinState = d));
+            queues.Enqueue(new DataQueue(Global.userSettingsPath, CloudVariables.PlayerSettings, d => CloudVariables.PlayerSettings = d));
         }
 
         public void Update()
@@ -116,6 +119,7 @@ public class AlletraCloud : SingletonMonoBehaviour<AlletraCloud>
                     {
                         DataQueue dataQueue = backupQueue.Dequeue();
                         dataQueue.Data = FileSaver.Backup(dataQueue.FileName);
+                        dataQueue.SetCloudData(dataQueue.Data);
                         if (backupQueue.Count <= 0)
                         {
                             state = eDataRestoreState.End;

@@ -4,7 +4,7 @@ using Trollpants.CloudOnce.Internal;
 
 // CloudOnce がプロジェクト用に生成するクラス（クラウド変数、リーダーボード、実績のID）
 // AlletraCloud / AchievementManager は Leaderboards と Achievements のプロパティを名前でリフレクション検索する
-// 盤面や実績が増えたら、下のプロパティを一行ずつ追加する（盤面ID: 1, 2 / 実績ID: 1..10）
+// 盤面や実績が増えたら、下のプロパティを一行ずつ追加する（盤面ID: 1, 2 / 実績ID: 1..8）
 namespace Trollpants.CloudOnce
 {
 	/// <summary>
@@ -58,7 +58,5 @@ namespace Trollpants.CloudOnce
 		public static UnifiedAchievement AchievementId_6	{ get; } = new UnifiedAchievement("AchievementId_6");
 		public static UnifiedAchievement AchievementId_7	{ get; } = new UnifiedAchievement("AchievementId_7");
 		public static UnifiedAchievement AchievementId_8	{ get; } = new UnifiedAchievement("AchievementId_8");
-		public static UnifiedAchievement AchievementId_9	{ get; } = new UnifiedAchievement("AchievementId_9");
-		public static UnifiedAchievement AchievementId_10	{ get; } = new UnifiedAchievement("AchievementId_10");
 	}
 }
