@@ -37,7 +37,7 @@ namespace UnityEngine.SceneManagement
 		internal static Scene loadingScene;
 		internal static Scene dontDestroyScene = new Scene { data = new SceneData { name = "DontDestroyOnLoad", loaded = true, buildIndex = -1 } };
 
-		internal static void Reset() { scenes.Clear(); pending.Clear(); active = null; }
+		internal static void Reset() { scenes.Clear(); pending.Clear(); active = null; sceneLoaded = null; sceneUnloaded = null; }
 
 		public static int sceneCount => scenes.Count;
 		public static Scene GetActiveScene() => new Scene { data = active };
