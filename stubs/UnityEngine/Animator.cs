@@ -90,9 +90,10 @@ namespace UnityEngine
 			stateTime += Time.deltaTime * speed;
 			foreach (var e in c.events)
 			{
-				if (e.time > before && e.time <= stateTime || (before == 0f && e.time == 0f && stateTime > 0f))
-					gameObject.SendMessage(e.functionName, e.stringParameter ?? (object)e.intParameter);
-				if (c.isLooping && c.length > 0 && stateTime > c.length && e.time <= stateTime - c.length) gameObject.SendMessage(e.functionName, e.stringParameter);
+				var arg = e.stringParameter ?? (object)e.intParameter;
+				if (e.time > before && e.time <= stateTime || (before == 0f && e.time == 0f && stateTime > 0f)) gameObject.SendMessage(e.functionName, arg);
+				// a looping clip passes the event again after it wraps
+				if (c.isLooping && c.length > 0 && stateTime > c.length && e.time <= stateTime - c.length) gameObject.SendMessage(e.functionName, arg);
 			}
 			if (c.isLooping && c.length > 0 && stateTime > c.length) stateTime -= c.length;
 		}

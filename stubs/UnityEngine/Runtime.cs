@@ -92,7 +92,6 @@ namespace UnityEngine
 			}
 			go.components.Add(c);
 			InitSerialized(c);
-			foreach (RequireComponent _ in type.GetCustomAttributes(typeof(RequireComponent), true)) { }
 			if (c is MonoBehaviour mb)
 			{
 				mb.order = ++order;
@@ -351,8 +350,8 @@ namespace UnityEngine
 			foreach (var f in Fields(src.GetType()))
 			{
 				if (f.IsStatic || f.IsInitOnly) continue;
-				if (typeof(Component).IsAssignableFrom(f.DeclaringType) && f.DeclaringType.Assembly == typeof(Object).Assembly && f.DeclaringType != src.GetType() && (f.Name == "go" || f.Name.Contains("awoken") || f.Name.Contains("started") || f.Name.Contains("onEnableCalled") || f.Name == "order" || f.Name == "destroyed" || f.Name == "enabledFlag")) continue;
-				if (f.DeclaringType == typeof(MonoBehaviour) || (f.DeclaringType == typeof(Component) && f.Name == "go")) continue;
+				// the player loop's own bookkeeping (owner, lifecycle flags) belongs to the copy, not the original
+				if (f.DeclaringType == typeof(Component) || f.DeclaringType == typeof(Behaviour) || f.DeclaringType == typeof(MonoBehaviour)) continue;
 				if (!IsSerializedField(f) && f.DeclaringType.Assembly != typeof(Object).Assembly) continue;
 				f.SetValue(dst, CopyValue(f.GetValue(src), map, 0));
 			}
