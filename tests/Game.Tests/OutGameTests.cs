@@ -126,6 +126,30 @@ public class OutGameTests
 	}
 
 	[Fact]
+	public void ClosingThePopupOfAPackageNotOwnedLeavesHomeTakingTouches()
+	{
+		ToTitle();
+		Register();
+		Program.Tap(Centre);
+		Footer("AvatarButton");
+		Footer("HomeButton");
+		Program.Command("swipe left");
+		Program.Wait(1f);
+		Program.Tap(Centre);
+		Program.Wait(1f);
+		Assert.NotNull(GameObject.Find("PurchaseButton"));
+		Program.Click("CloseButton");
+		Program.Wait(1f);
+
+		Program.Command("swipe right");
+		Program.Wait(1f);
+		Assert.Equal(1, GameInfomationManager.PackageId);
+		Program.Tap(new Vector2(900, 80));       // the footer's avatar button
+		Program.Wait(2f);
+		Assert.True(Player.Loaded("UISetAvatarScene"));
+	}
+
+	[Fact]
 	public void ModeSelectStartsASoloGameAtTheChosenLevel()
 	{
 		ToTitle();

@@ -99,9 +99,8 @@ public class UIHomeScene : MonoBehaviour, IUIScene {
 			return;
 		}
 
-		OutGameScene.ShowBarrier();
-
         if (PackageManager.GetPackage(packageId).BuiltIn) {
+            OutGameScene.ShowBarrier();
             GameInfomationManager.PackageId = packageId;
             GameInfomationManager.GameMode = PlayerData.eGameMode.SOLO;
             GameInfomationManager.SkinId = -1;
