@@ -222,7 +222,7 @@ public static class Program
 			var tg = g.GetComponent<Toggle>();
 			if (tg != null && tg.enabled) sb.AppendLine("  " + g.name + ": (toggle " + (tg.isOn ? "on" : "off") + ")");
 			var sl = g.GetComponent<Slider>();
-			if (sl != null && sl.enabled) sb.AppendLine("  " + g.name + ": (slider " + sl.value + ")");
+			if (sl != null && sl.enabled) sb.AppendLine("  " + g.name + ": (slider " + sl.value + " of " + sl.maxValue + ")");
 		}
 		Scenes.ShowTestScenes(sb);
 		sb.Append(Scenes.ShowGame());

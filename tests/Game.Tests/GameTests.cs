@@ -160,6 +160,21 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
+	public void TheSquareGaugeShowsTheSquaresOfTheSweepOutOfEight()
+	{
+		InGame.Start();
+		InGame.Play();
+		InGame.Next("AA/AA");
+		InGame.Drop(0);
+		InGame.Next("AA/AA");
+		InGame.Drop(0);
+		InGame.Until(() => GameInfomationManager.GetScore() > 0, 8f);
+
+		Assert.Equal("3", GameObject.Find("BreakSquareText").GetComponent<Text>().text);
+		Assert.Equal(new[] { (3f, 8f), (3f, 8f) }, new[] { "SquareGaugeLeft", "SquareGaugeRight" }.Select(n => GameObject.Find(n).GetComponent<Slider>()).Select(s => (s.value, s.maxValue)));
+	}
+
+	[Fact]
 	public void StackingToTheTopEndsTheGameAndAsksForTheResultScene()
 	{
 		InGame.Start();

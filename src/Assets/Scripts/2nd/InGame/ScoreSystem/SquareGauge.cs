@@ -15,6 +15,7 @@ public class SquareGauge : MonoBehaviour
 
     private void Start()
     {
+        SetMaxValue();
         SetSliderValue(0);
     }
 
