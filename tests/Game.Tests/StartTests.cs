@@ -34,6 +34,25 @@ public class StartTests
 	}
 
 	[Fact]
+	public void TheTitleTakesNoTapUntilTheStartIsDoneThenGoesToAFullHome()
+	{
+		OnlineStart();
+		PlayerData.RegisterPlayer("Player");
+		GlobalInitializer.ReStart();
+		Program.Run(1);
+		InGame.Until(() => Player.Loaded("UITitleScene"), 15f);
+		Assert.NotNull(Object.FindObjectOfType<ProgressPopup>());
+
+		Program.Tap(new Vector2(540, 300));
+		Program.Wait(2f);
+		Assert.False(Player.Loaded("UIHomeScene"));
+		Program.Tap(new Vector2(540, 300));
+		Program.Wait(2f);
+		Assert.True(Player.Loaded("UIHomeScene"));
+		Assert.Equal(2, Object.FindObjectsOfType<HomePackage>().Length);
+	}
+
+	[Fact]
 	public void OfflineStartWithNothingDownloadedShowsTheErrorDialogAndRestartsInTheSavedLanguage()
 	{
 		Player.Start();

@@ -26,6 +26,8 @@ public class UITitleScene : MonoBehaviour, IUIScene
 
 	public void OnEntryScreenStaging()
 	{
+		// 起動処理（GlobalInitializer）の完了でバリアが外れるまでタップを受けない
+		OutGameScene.ShowBarrier();
 		fadeCanvas.StartFadeIn();
 	}
 
