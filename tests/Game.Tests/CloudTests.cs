@@ -54,6 +54,26 @@ public class CloudTests
 		Assert.True(Player.Loaded("UITitleScene"));
 		Assert.Equal("Player1", PlayerData.GetPlayerName());
 		Assert.True(PlayerData.GetIsActiveCloudSave());
+
+		// the restart's start has made the cloud ready again: the restore asks
+		PopupMenuLoader.LoadPopupMenu(PopupMenuLoader.ePopupType.OptionTop);
+		Program.Run(1);
+		Click("GamedataButton");
+		Click("GameDataDownloadButton");
+		Assert.Equal(LocalizeManager.Text("RECOVERY_ASK_TITLE"), Text("Title"));
+	}
+
+	[Fact]
+	public void APlayerWhoSignedInIsSignedInAgainAtTheNextStartOfTheProgram()
+	{
+		GameData();
+		Click("SignInButton");
+
+		typeof(GlobalInitializer).GetField("done", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+		Program.Start(Player.DataDir);
+		Assert.False(Trollpants.CloudOnce.Cloud.IsSignedIn);
+		Program.Wait(30f);
+		Assert.True(Trollpants.CloudOnce.Cloud.IsSignedIn);
 	}
 
 	[Fact]

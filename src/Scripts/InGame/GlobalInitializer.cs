@@ -167,6 +167,9 @@ public class GlobalInitializer : SingletonMonoBehaviour<GlobalInitializer>
 			state.isSuccess = state.initializeFunc.Invoke();
 		}
 
+		//クラウド（CloudOnce）の初期化、保存されている自動サインインを行う
+		SingletonMonoBehaviour<AlletraCloud>.Instance.Initialize();
+
 		if(!PlayerData.IsPlayerRegistered()){
 			//ユニークユーザーカウント step1
 			TotalAnalytics.CustomEvent("UT_Client_Inilialize","step","Step1",
