@@ -44,7 +44,9 @@ public static class Program
 			line = line.Trim();
 			if (line.Length == 0 || line.StartsWith("#")) continue;
 			Console.WriteLine("> " + line);
-			if (line == "quit" || !Command(line)) break;
+			// a handler's exception is logged as the frame loop logs it, and the next command is read
+			try { if (line == "quit" || !Command(line)) break; }
+			catch (Exception e) { Runtime.OnException(e); }
 			if (Application.QuitRequested) break;
 		}
 		return 0;
@@ -158,8 +160,10 @@ public static class Program
 	{
 		var s = Active<Slider>().LastOrDefault(x => x.name == name);
 		if (s != null) { s.value = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture); Run(1); return; }
+		var d = Active<Dropdown>().LastOrDefault(x => x.name == name);
+		if (d != null) { d.value = int.Parse(text); Run(1); return; }
 		var f = Active<InputField>().LastOrDefault(x => x.name == name);
-		if (f == null) { Console.WriteLine("no active input field or slider named " + name); return; }
+		if (f == null) { Console.WriteLine("no active input field, slider or dropdown named " + name); return; }
 		f.text = text;
 		f.onEndEdit.Invoke(text);
 		Run(1);

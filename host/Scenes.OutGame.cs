@@ -26,7 +26,8 @@ public static partial class Scenes
 		sound.AddComponent<PlaySoundManager>().Set("bgm", bgm).Set("se", se).Set("soundSequenceHandler", handler);
 
 		new GameObject("EventSystem").AddComponent<EventSystem>();
-		new GameObject("AndroidBackButton").AddComponent<AndroidBackButton>();
+		// the back key's object is kept for the whole run (DontDestroyOnLoad): made at the first load only
+		if (Object.FindObjectOfType<AndroidBackButton>() == null) new GameObject("AndroidBackButton").AddComponent<AndroidBackButton>();
 
 		var start = new GameObject("GlobalInitializer");
 		start.AddComponent<FileDownloader>().Set("timeOutStopProgress", 10f).Set("popupProgressBarPref", ProgressPrefab()).Set("popupCanvas", popup.GetComponent<Canvas>());

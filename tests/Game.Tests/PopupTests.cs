@@ -283,7 +283,8 @@ public class PopupTests
 		Program.Click("SupportButton");
 		var english = Resources.Load<LangDictionary>("Common/LocalizeData/English").CreateDictionary();
 		Assert.Equal(new[] { english["OPTION_SUPPORT_RESTORE"], english["OPTION_SUPPORT_REMOVE1"] }, Texts("Label"));
-		Program.Click("BackButton");
+		Back();         // one press closes the support popup only
+		Assert.True(Shown("OptionMenuTopPopup"));
 		Program.Click("LanguageButton");
 		Assert.Equal(1f, GameObject.Find("EnglishCheck").GetComponent<Image>().color.a);
 		Assert.True(GameObject.Find("JapaneseCheck").GetComponent<Image>().color.a < 1f);
