@@ -69,8 +69,7 @@ public class CloudTests
 		GameData();
 		Click("SignInButton");
 
-		typeof(GlobalInitializer).GetField("done", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
-		Program.Start(Player.DataDir);
+		Player.Launch();
 		Assert.False(Trollpants.CloudOnce.Cloud.IsSignedIn);
 		Program.Wait(30f);
 		Assert.True(Trollpants.CloudOnce.Cloud.IsSignedIn);

@@ -11,11 +11,17 @@ public static class Player
 	public static string Start()
 	{
 		if (Program.Server == null) Program.StartPatchServer(true);
-		// GlobalInitializer runs its start once a process (as its own ReStart does, the flag is cleared for a fresh start)
-		typeof(GlobalInitializer).GetField("done", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		if (Directory.Exists(DataDir)) Directory.Delete(DataDir, true);
-		Program.Start(DataDir);
+		Launch();
 		return DataDir;
+	}
+
+	/// <summary>Starts the program on the folder as it is: the device's next launch.</summary>
+	public static void Launch()
+	{
+		// GlobalInitializer runs its start once a process (as its own ReStart does, the flag is cleared for a new launch)
+		typeof(GlobalInitializer).GetField("done", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		Program.Start(DataDir);
 	}
 
 	public static bool Loaded(string scene) => SceneManager.GetSceneByName(scene).isLoaded;
