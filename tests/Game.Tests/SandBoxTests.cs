@@ -31,4 +31,21 @@ public class SandBoxTests
 		}
 		finally { SandBox.testBaseScore = 0; }
 	}
+
+	[Fact]
+	public void TheAssetBundleTestLoadsItsImageAgainAtASecondPress()
+	{
+		if (Program.Server == null) Program.StartPatchServer(true);
+		Program.Start(Player.DataDir, "AssetBundleTest");
+		Program.Run(2);
+		var image = Object.FindObjectOfType<AssetBundleTest>().image;
+		Program.Click("LoadImageButton");
+		Program.Run(10);
+		Assert.NotNull(image.sprite);
+
+		image.sprite = null;
+		Program.Click("LoadImageButton");
+		Program.Run(10);
+		Assert.Equal("bg_title_01", image.sprite?.name);
+	}
 }

@@ -17,7 +17,8 @@ public class SandBox : MonoBehaviour {
             return;
         }
 
-        testBaseScore = int.Parse(score);
+        if (int.TryParse(score, out int value))
+            testBaseScore = value;
     }
 
     public void OnApplyButton()

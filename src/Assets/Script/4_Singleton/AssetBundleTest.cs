@@ -36,6 +36,12 @@ public class AssetBundleTest : MonoBehaviour
                 {
                     var downLoad = new WWW(ServerUrl + "/AssetBundleTest/" + bundleName);
                     yield return downLoad;
+                    if (downLoad.error != null)
+                    {
+                        Debug.LogError("WWW download had an error" + downLoad.error);
+                        downLoad.Dispose();
+                        continue;
+                    }
                     AssetBundle assetBundle = downLoad.assetBundle;
                     var nameList = assetBundle.GetAllAssetNames();
                     foreach (var name in nameList)
@@ -46,6 +52,8 @@ public class AssetBundleTest : MonoBehaviour
                         if (name == "assets/images/bg/bg_title_01.png")
                             image.sprite = assetBundle.LoadAsset<Sprite>(assetName);
                     }  
+                    assetBundle.Unload(false);
+                    downLoad.Dispose();
                 }
             }
             bundle.Unload(false);

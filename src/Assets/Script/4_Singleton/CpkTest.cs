@@ -80,15 +80,17 @@ public class CpkTest : MonoBehaviour
         yield return this.StartCoroutine(this.BindCpk(this.localCpkPath));
 
         // BindしたCPKファイル内にあるデータを読み込む
-        this.StartCoroutine(this.LoadImageFile(this.localImagePath));
+        if (this.bindId > 0)
+            this.StartCoroutine(this.LoadImageFile(this.localImagePath));
     }
 
 	IEnumerator Install (string src_path, string install_path, int request_index)
     {
 		this.installRequest[request_index] = CriFsUtility.Install(null, src_path, install_path);
 		yield return this.installRequest[request_index].WaitForDone(this);
-		if (this.installRequest[request_index].error == null)
+		if (this.installRequest[request_index].error != null)
         {
+			Debug.LogError("Install failed: " + this.installRequest[request_index].error);
 		}
 		this.installRequest[request_index] = null;
 	}
@@ -106,6 +108,8 @@ public class CpkTest : MonoBehaviour
 			// バインドIDを保存しておく
 			this.bindId = request.bindId;
 		}
+		else
+			Debug.LogError("Bind failed: " + request.error);
 	}
 
     IEnumerator LoadImageFile(string path)
