@@ -102,6 +102,39 @@ public class ResultTests : IDisposable
 		Assert.Equal(SkillManager.GetSkill(6).SkillName + "にレベルアップしました", Shown("SkillSlideText"));
 	}
 
+	/// <summary>At a level up the gauge empties for the new level, or stays full at the last level.</summary>
+	[Fact]
+	public void TheGaugeAtALevelUpIsEmptyBelowTheLastLevelAndFullAtIt()
+	{
+		InGame.Start(PlayerData.eGameLevel.ENDLESS);
+		EndGame(false, 2, 2);
+		Program.Command("tap");
+		var gauge = GameObject.Find("ExpGauge").GetComponent<Image>();
+
+		InGame.Until(() => Texts("SkillSlideTitle").Length > 0, 10f);
+		Assert.Equal("Lv.1 → Lv.2", Shown("AvatarLevel"));
+		Assert.Equal(0f, gauge.fillAmount);
+		InGame.Until(() => Texts("SkillSlideTitle").Length == 0, 3f);
+		InGame.Until(() => Texts("SkillSlideTitle").Length > 0, 15f);
+		Assert.EndsWith("Lv.3", Shown("AvatarLevel"));
+		Assert.Equal(1f, gauge.fillAmount);
+	}
+
+	/// <summary>A selected avatar with no saved status gets one at its first level when the result shows its EXP.</summary>
+	[Fact]
+	public void ASelectedAvatarWithoutAStatusGetsOneOnTheResult()
+	{
+		InGame.Start();
+		PlayerData.ChangeSelectAvatarId(3);
+		EndGame(false, 2);
+		Program.Command("tap");
+
+		var status = PlayerData.GetAvatarStatus(3);
+		Assert.NotNull(status);
+		Assert.Equal(AvatarManager.GetAvatarMaster().GetAvatar(3).MinLevel, status.Level);
+		Assert.Equal("Rin", Shown("AvatarName"));
+	}
+
 	[Fact]
 	public void TheRewardScreenShowsTheReachedAchievementsRewardsThenTheirLumiTitles()
 	{
@@ -138,6 +171,8 @@ public class ResultTests : IDisposable
 		EndGame(false, 0);
 		// besides the first game (6), the achievements reached as CheckAchievement sets them: avatar+lumi (3), skin (5), lumi (1, 2, 4, 7)
 		foreach (var id in new[] { 3, 5, 1, 2, 4, 7 }) AchievementManager.SetAchieve(id);
+		// one avatar (Rin) and one skin (Red Storm) opened
+		Assert.Equal((1, 1), (AchievementManager.GetLastGameAvatarCount(), AchievementManager.GetLastGameSkinCount()));
 		Program.Command("tap");
 		Program.Command("tap");
 		Program.Wait(1f);

@@ -150,14 +150,14 @@ public static class AchievementManager
 	public static int GetLastGameAvatarCount()
 	{
 		return lastAchivedIdList.Distinct().SelectMany( c => rewardMaster.GetRewardListByIdList( master.GetCondition( c ).RewardIdList ) )
-								.Where( c => c.Type == RewardMaster.eRewardType.Avatar ).Sum( r => r.Param );
+								.Where( c => c.Type == RewardMaster.eRewardType.Avatar ).Count();
 	}
 	
 	// 今回開いたスキンの数
 	public static int GetLastGameSkinCount()
 	{
 		return lastAchivedIdList.Distinct().SelectMany( c => rewardMaster.GetRewardListByIdList( master.GetCondition( c ).RewardIdList ) )
-								.Where( c => c.Type == RewardMaster.eRewardType.Skin ).Sum( r => r.Param );
+								.Where( c => c.Type == RewardMaster.eRewardType.Skin ).Count();
 	}
 
     // ソートされた全実績IDを返す
@@ -391,7 +391,8 @@ public static class AchievementManager
 	// アバタレベル
 	private static void CheckAchievementAvatarLevel( int avatarId )
 	{
-		int	avatarLevel	= PlayerData.GetAvatarStatus( avatarId ).Level;
+		PlayerData.AvatarStatus	status	= PlayerData.GetAvatarStatus( avatarId );
+		int	avatarLevel	= ( status == null ) ? 0 : status.Level;
 		foreach( AchievementMaster.AchievementConditionTable condition in GetNoAchievedAchievement( AchievementMaster.eCategory.アバタレベル )
 		                                                                       .Where( c => ( c.AvatarId == avatarId ) ) ){
 			// 達成？

@@ -27,10 +27,10 @@ public class ActivePlatformObject : MonoBehaviour
             case eActivePlatform.Android:
                 break;
             case eActivePlatform.iOS:
-                isActive = this.activePlatform != eActivePlatform.iOS;
+                isActive = Application.platform == RuntimePlatform.IPhonePlayer;
                 break;
             case eActivePlatform.UnityEditor:
-                isActive = this.activePlatform != eActivePlatform.UnityEditor;
+                isActive = Application.isEditor;
                 break;
         }
 

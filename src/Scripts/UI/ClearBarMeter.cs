@@ -62,8 +62,8 @@ public class ClearBarMeter : MonoBehaviour
 		}
 
 		int loopNum = clearSkinNum;
-		if(loopNum >= skinNum){
-			loopNum = skinNum;
+		if(loopNum >= num){
+			loopNum = num;
 		}
 		// ON
 		for ( int i = 0; i < loopNum; i++ )

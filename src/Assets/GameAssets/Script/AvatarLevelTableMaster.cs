@@ -81,7 +81,7 @@ public class AvatarLevelTableMaster : ScriptableObject
     public bool IsLast(int avatarLevelTableId, int level)
     {
         List<AvatarLevelTable> avatarLevelTableList = GetAvatarLevelTableList(avatarLevelTableId);
-        return avatarLevelTableList.Find(l => l.Level > level) != null;
+        return avatarLevelTableList.Find(l => l.Level > level) == null;
     }
 
     public void ImportCsv(AvatarLevelTable avatar)

@@ -192,7 +192,7 @@ public class ResultAvatarLevelUp : MonoBehaviour
 
 		//ステータスが存在しない場合は新規作成
 		if (avatarStatus == null) {
-			PlayerData.RegisterAvatar (avatar.AvatarId, avatar.MinLevel, 0, avatarStatus.IsNew);
+			PlayerData.RegisterAvatar (avatar.AvatarId, avatar.MinLevel, 0, true);
 			avatarStatus = PlayerData.GetAvatarStatus (PlayerData.GetSelectAvatarId ());
 		}
 
