@@ -19,6 +19,7 @@ public class ColorChanger : MonoBehaviour
 	PlayerData.eGameLevel currentLevel = PlayerData.eGameLevel.EASY;
 	//画面のフェードインが完了して入力受付できる時間
 	private float stopTime = -1;
+	Coroutine fadeCoroutine;
 
 	void Awake()
 	{
@@ -47,13 +48,14 @@ public class ColorChanger : MonoBehaviour
 
 		if(PackageStateManager.GetUnLockLevel(GameInfomationManager.PackageId) >= nextLevel)
 		{
-			from = colorDic[currentLevel];
+			from = this.img.color;
 			to = colorDic[nextLevel];
 		}
 
 		currentLevel = nextLevel;
 
-		StartCoroutine(CoFadeNextColor(from,to,changeFrameTime));
+		if(fadeCoroutine != null) StopCoroutine(fadeCoroutine);
+		fadeCoroutine = StartCoroutine(CoFadeNextColor(from,to,changeFrameTime));
 	}
 
 	//changeOneFrameTimeが大きいほどゆっくりと色を変化する

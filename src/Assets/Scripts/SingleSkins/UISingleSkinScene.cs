@@ -200,6 +200,8 @@ public class UISingleSkinScene : MonoBehaviour,IUIScene
         Destroy(playButtonObject,tfout);
         CommonMenuScene.SetActiveEffect(false, tfout);
 
+        yield return new WaitForSeconds(t);
+
         OutGameScene.DeleteSceneBySceneName("UISingleSkinScene");
     }
 

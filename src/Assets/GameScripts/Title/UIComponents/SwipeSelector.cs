@@ -289,6 +289,7 @@ public class SwipeSelector : UIBehaviour, IDragHandler, IEndDragHandler
 
     public void OnRighitButtoClick()
     {
+        if (state == eState.FORCED_MOVE) return;
         var nearRightGameObj = this.childGameObjectList
             .Select(g => g.transform.localPosition.x)
             .Where(x => x > 0)
@@ -301,6 +302,7 @@ public class SwipeSelector : UIBehaviour, IDragHandler, IEndDragHandler
 
     public void OnLeftButtoClick()
     {
+        if (state == eState.FORCED_MOVE) return;
         var nearLeftGameObj = this.childGameObjectList
             .Select(g => g.transform.localPosition.x)
             .Where(x => x < 0)

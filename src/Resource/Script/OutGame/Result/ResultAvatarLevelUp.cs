@@ -265,7 +265,7 @@ public class ResultAvatarLevelUp : MonoBehaviour
 
 		float from = exp - nowLevelTable.Exp;
 		float to = nextLevelTable == null ? from : nextLevelTable.Exp - nowLevelTable.Exp;
-		expGauge.fillAmount = from / to;
+		expGauge.fillAmount = nextLevelTable == null ? 1f : from / to;
 		nameText.text = avatar.DisplayName;
 		nameOutline.enabled = false;
 		levelText.text = "Lv." + level;

@@ -14,6 +14,7 @@ public class ResultPlayTimeView : MonoBehaviour
 	{
 		timeText = GetComponent<Text> ();
 
-		timeText.text = new DateTime (0).Add (GameInfomationManager.GetPlayTimeSpan ()).ToString ("mm:ss");
+		TimeSpan playTime = GameInfomationManager.GetPlayTimeSpan ();
+		timeText.text = string.Format ("{0:00}:{1:00}", (int)playTime.TotalMinutes, playTime.Seconds);
 	}
 }

@@ -22,7 +22,7 @@ public class RewardText : MonoBehaviour
 	{
 		transform.localPosition = new Vector2( initLocalPosition.x, transform.localPosition.y );
 		this.text.text = text;
-		lumi.SetActive( isLumi );
+		lumi.SetActive( false );
 		this.isLumi = isLumi;
 	}
 

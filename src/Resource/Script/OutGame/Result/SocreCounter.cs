@@ -56,7 +56,7 @@ public class ScoreCounter : MonoBehaviour
 		if (unitScore == 0) {
 			unitScore = 1;
 		}
-		int calcScore = unitScore;
+		int calcScore = Mathf.Min (unitScore, score);
 		for (int i = 0; i < 10; i++) {
 
 			countList.Add (calcScore);

@@ -296,7 +296,11 @@ public class PopupMenuLoader : SingletonMonoBehaviour<PopupMenuLoader> {
 	/// </summary>
 	/// <param name="howToPlay">How to play.</param>
 	public static void LoadOptionHowToPlayDescriptionPopup(HowToPlayMaster.HowToPlay howToPlay){
-		HowToPlayDescriptionPopup popup = SingletonMonoBehaviour<PopupMenuLoader>.Instance.LoadPopupMenu(SingletonMonoBehaviour<PopupMenuLoader>.Instance.popupOptionHowToPlayDescriptionPref).GetComponent<HowToPlayDescriptionPopup>();
+		GameObject obj = SingletonMonoBehaviour<PopupMenuLoader>.Instance.LoadPopupMenu(SingletonMonoBehaviour<PopupMenuLoader>.Instance.popupOptionHowToPlayDescriptionPref);
+		if( obj == null ){
+			return;
+		}
+		HowToPlayDescriptionPopup popup = obj.GetComponent<HowToPlayDescriptionPopup>();
 		popup.Set(howToPlay);
 	}
 
@@ -305,7 +309,11 @@ public class PopupMenuLoader : SingletonMonoBehaviour<PopupMenuLoader> {
 	/// </summary>
 	/// <param name="text">Text.</param>
 	public static void LoadOptionQuitPopup(string text, System.Action callback = null){
-		QuitPopupMenu popup = SingletonMonoBehaviour<PopupMenuLoader>.Instance.LoadPopupMenu(SingletonMonoBehaviour<PopupMenuLoader>.Instance.popupOptionQuitPref).GetComponent<QuitPopupMenu>();
+		GameObject obj = SingletonMonoBehaviour<PopupMenuLoader>.Instance.LoadPopupMenu(SingletonMonoBehaviour<PopupMenuLoader>.Instance.popupOptionQuitPref);
+		if( obj == null ){
+			return;
+		}
+		QuitPopupMenu popup = obj.GetComponent<QuitPopupMenu>();
 		popup.Set(text, callback);
 	}
 
@@ -315,6 +323,9 @@ public class PopupMenuLoader : SingletonMonoBehaviour<PopupMenuLoader> {
 	/// <param name="isInGame">If set to <c>true</c> is in game.</param>
 	public static void LoadTutorialPopup(bool isInGame = false){
 		GameObject obj = SingletonMonoBehaviour<PopupMenuLoader>.Instance.LoadPopupMenu(SingletonMonoBehaviour<PopupMenuLoader>.Instance.popupTutorialPref);
+		if( obj == null ){
+			return;
+		}
 		obj.GetComponent<TutorialPopup>().SetInGameFlag(isInGame);
 	}
 
@@ -323,6 +334,9 @@ public class PopupMenuLoader : SingletonMonoBehaviour<PopupMenuLoader> {
 	/// </summary>
 	public static void LoadPackagePopup(int packageId){
 		GameObject obj = SingletonMonoBehaviour<PopupMenuLoader>.Instance.LoadPopupMenu(SingletonMonoBehaviour<PopupMenuLoader>.Instance.popupPackagePref);
+		if( obj == null ){
+			return;
+		}
 		obj.GetComponent<PackagePopup>().SetPackage(packageId);
 	}
 
@@ -331,6 +345,9 @@ public class PopupMenuLoader : SingletonMonoBehaviour<PopupMenuLoader> {
 	/// </summary>
 	public static void LoadRankingPopup(PlayerData.eGameMode gameMode, int id, PlayerData.eGameLevel gameLevel = PlayerData.eGameLevel.EASY){
 		GameObject obj = SingletonMonoBehaviour<PopupMenuLoader>.Instance.LoadPopupMenu(SingletonMonoBehaviour<PopupMenuLoader>.Instance.popupMenuRankingPref);
+		if( obj == null ){
+			return;
+		}
 		obj.GetComponent<RankingPopoup>().Init(gameMode, id, gameLevel);
 	}
 
