@@ -140,6 +140,25 @@ public class GameTests : IDisposable
 		Assert.Equal(new[] { (6, 0), (6, 1), (7, 0), (7, 1) }, InGame.Landed().Select(b => (b.x, b.y)).OrderBy(c => c));
 	}
 
+	/// <summary>A fast swipe after a first one: three columns in one frame, three more in the next; the piece takes all six moves.</summary>
+	[Fact]
+	public void AFastSwipeAfterAnotherMovesThePieceByEveryColumnItCrosses()
+	{
+		InGame.Start();
+		InGame.Play();
+		InGame.Next("AB/BB");
+		Program.Command("swipe left");
+		Assert.Equal(4, InGame.Piece().Min(b => b.x));
+
+		foreach (var (phase, x) in new[] { (TouchPhase.Began, 0), (TouchPhase.Moved, 240), (TouchPhase.Moved, 480), (TouchPhase.Stationary, 480), (TouchPhase.Stationary, 480), (TouchPhase.Stationary, 480), (TouchPhase.Ended, 480) })
+		{
+			Input.SetTouch(new Touch { fingerId = 0, phase = phase, position = new Vector2(300 + x, 960) });
+			Program.Run(1);
+		}
+		Program.Run(5);
+		Assert.Equal(10, InGame.Piece().Min(b => b.x));
+	}
+
 	[Fact]
 	public void ASameColourSquareIsMarkedAndTheTimeLineClearsItForTheScoreOfAddScore()
 	{

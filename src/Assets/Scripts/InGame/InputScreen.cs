@@ -270,6 +270,7 @@ public class InputScreen : MonoBehaviour {
 			SwipeDirection = direction;
 			//スワイプ状態にする
 			IsSwipe = true;
+			isSwipeEnd = false;
 
 			remainingMoveTotalGridX = remainingMoveTotalGridX <= 0 ? remainingMoveTotalGridX + 1 : remainingMoveTotalGridX - 1;
 			//LaneManagerに入れ終わるまで待つ
