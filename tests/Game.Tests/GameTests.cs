@@ -299,6 +299,13 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
+	public void TheGameUiTakesThePackagesImagesTheClearGaugesBackgroundToo()
+	{
+		InGame.Start();
+		Assert.Equal(new[] { "UI_Enemy_Gauge_Charge", "UI_Enemy_Gauge_Back" }, new[] { "ClearGauge", "ClearGaugeBack" }.Select(n => GameObject.Find(n).GetComponent<Image>().sprite?.name));
+	}
+
+	[Fact]
 	public void AClearedGameEndsWithItsHistoryStatisticsAndAchievementsSaved()
 	{
 		InGame.Start();

@@ -68,6 +68,7 @@ public class UiManager : SingletonMonoBehaviour<UiManager> {
 		playerBgImage.sprite = AssetBundlePackageResouces.GetSprite (package.Id, playerBgImageName);
 		enemyBgImage.sprite = AssetBundlePackageResouces.GetSprite (package.Id, enemyBgImageName);
 		clearGuageImage.sprite = AssetBundlePackageResouces.GetSprite (package.Id, clearGuageImageName);
+		clearGuageBgImage.sprite = AssetBundlePackageResouces.GetSprite (package.Id, clearGuageBgImageName);
 		scoreBack.sprite = AssetBundlePackageResouces.GetSprite (package.Id, scoreBackName);
 		for (int i = 0; i < squareCounter.Length; i++) {
 			squareCounter[i].sprite = AssetBundlePackageResouces.GetSprite (package.Id, squareImageName);
