@@ -153,6 +153,18 @@ public class GameRulesTests : IDisposable
 	}
 
 	[Fact]
+	public void AnEndedGameCountsItsSingleColourBonusesInItsHistoryAndTheStatistics()
+	{
+		InGame.Start();
+		InGame.Play();
+		UnityEngine.Object.FindObjectOfType<GameScore>().OnlyColorBonus();  // as a sweep that leaves one colour calls it
+		SingletonMonoBehaviour<GameManager>.Instance.GameClear();
+
+		var game = FileSaver.Load<List<OneGameScore>>(Global.GameLogPath).Single();
+		Assert.Equal((1L, 1L), (game.GetUniClearBounusCount(), GameInfomationManager.GetStatisticsDataAccess().GetUniColorBounusCount()));
+	}
+
+	[Fact]
 	public void TheHistoryKeepsTheLast20Games()
 	{
 		InGame.Start();

@@ -142,7 +142,7 @@ public class OneGameScore
 
 	public long GetUniClearBounusCount()
 	{
-		return scoreDetailEachSkin.Sum(c => c.uniColorBounus);
+		return scoreDetailEachSkin.Sum(c => c.uniColorBounusCounter);
 	}
 
 	public Dictionary<int, int> GetUseSkillCount()

@@ -289,6 +289,9 @@ public class ScoreStatistics
 			package.oneWaveMaxScore = lastScore.GetOneWaveMaxScore();
 		}
 
+		package.allCrearBounusCounter += lastScore.GetAllClearBounusCount();
+		package.uniColorBounusCounter += lastScore.GetUniClearBounusCount();
+
 		foreach (var c in lastScore.GetUseSkillCount())
 		{
 			if (!package.useSkillCount.ContainsKey(c.Key))
