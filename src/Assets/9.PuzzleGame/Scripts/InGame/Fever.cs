@@ -91,6 +91,7 @@ public class Fever : MonoBehaviour
 	public void StartFever()
 	{
 		feverFlag = true;
+		feverTimer = 0.0f;
 		StartBackGroundEffect();
 		StartGridEffect();
 		StartCharaEffect();
