@@ -1,5 +1,5 @@
 // Stand-in for CRI ADX2 (CriWare): cue sheets. CriAtom.AddCueSheet registers a cue sheet by name and
-// reads its .acb file, which here is a JSON file (no audio); CriAtomExAcb gives the cue list.
+// reads its .acb file, which here is a JSON file (no audio); CriAtomExAcb gives the cue list; RemoveCueSheet disposes and unregisters it.
 //
 // The .acb format (the .awb file is not used, its path may be null or empty):
 // {
@@ -41,6 +41,9 @@ public class CriAtom : MonoBehaviour
 	}
 
 	public static CriAtomCueSheet GetCueSheet(string name) => name != null && sheets.TryGetValue(name, out var s) ? s : null;
+
+	/// <summary>Disposes the sheet's acb and unregisters its name, as the plug-in does.</summary>
+	public static void RemoveCueSheet(string name) { if (name != null && sheets.Remove(name, out var s)) s.acb?.Dispose(); }
 }
 
 public class CriAtomCueSheet

@@ -35,7 +35,7 @@ public static class LuminesSound
     public static void Dispose(string cueSheetName) {
         var cueSheet = CriAtom.GetCueSheet(cueSheetName);
         if (cueSheet != null) {
-            cueSheet.acb.Dispose();
+            CriAtom.RemoveCueSheet(cueSheetName);
         }
     }
 }
