@@ -213,7 +213,7 @@ public class StatisticsDataAccess {
 
 		var data = statistics.GetPackageDetail().Where(c => c.gameMode == PlayerData.eGameMode.SINGLE_SKIN)
 							 .GroupBy(c => c.skinId)
-							 .Select(c => new kv<int, int>(c.Key, c.Count()));
+							 .Select(c => new kv<int, int>(c.Key, c.Sum(d => d.playTimes)));
 
 		// スキンが集計されているかチェック
 		if (data.Any()) {

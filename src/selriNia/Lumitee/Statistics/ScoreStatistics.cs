@@ -261,7 +261,7 @@ public class ScoreStatistics
 		}
 
 		package.playTimes++;
-		package.playTimeSpan += lastScore.playEnd - lastScore.playStart;
+		package.playTimeSpan += lastScore.GetPlayTimeSpan();
 		if (package.lumiCount < lastScore.lumiInGame)
 		{
 			package.lumiCount = lastScore.lumiInGame;
