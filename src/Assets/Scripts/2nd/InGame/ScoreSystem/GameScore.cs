@@ -108,6 +108,7 @@ public class GameScore : MonoBehaviour
     public void FallBlockBonus(int gridNum)
     {
         totalScore += GameInfomationManager.AddSwipeFall(gridNum);
+        GetLimitTotalScore();
         SetTotalScore();
     }
 

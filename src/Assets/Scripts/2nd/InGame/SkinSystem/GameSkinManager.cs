@@ -94,7 +94,7 @@ public class GameSkinManager : SingletonMonoBehaviour<GameSkinManager>
                     SingletonMonoBehaviour<GameManager>.Instance.GameClear();
                 }
             }
-            else
+            else if (indexer < skinIdList.Count)
             {
                 //次のスキンIdをセットする
                 currentSkinId = skinIdList[indexer];
