@@ -66,6 +66,8 @@ public class Block : MonoBehaviour {
     [SerializeField]
     private bool isFall = false;
 
+    private Coroutine animationCoroutine;
+
     public Block.Type blockType = Block.Type.NormalA;
     public Block.SpecialType blockSpecialType = Block.SpecialType.None;
     public Block.Status blockStatus = Block.Status.Normal;
@@ -133,9 +135,9 @@ public class Block : MonoBehaviour {
         }
 
         if(HasBlockType(Block.Type.NormalA)){
-            StartCoroutine(IEStartAnimation(blockSpriteA));
+            animationCoroutine = StartCoroutine(IEStartAnimation(blockSpriteA));
         }else{
-            StartCoroutine(IEStartAnimation(blockSpriteB));
+            animationCoroutine = StartCoroutine(IEStartAnimation(blockSpriteB));
         }
     }
 
@@ -163,10 +165,8 @@ public class Block : MonoBehaviour {
     }
 
     public void StopAnimation(){
-        if(this.IsNormalAType){
-            StopCoroutine(IEStartAnimation(this.blockSpriteA));
-        }else{
-            StopCoroutine(IEStartAnimation(this.blockSpriteB));
+        if(this.animationCoroutine != null){
+            StopCoroutine(this.animationCoroutine);
         }
     }
 

@@ -95,6 +95,7 @@ public class SpecialBlock : MonoBehaviour {
     }
     
     public void StopAnimation() {
+        StopAllCoroutines();
         isChain      = false;
         isShuffle    = false;
     }
