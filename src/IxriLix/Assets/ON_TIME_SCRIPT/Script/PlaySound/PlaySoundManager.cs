@@ -287,7 +287,7 @@ public class PlaySoundManager : SingletonMonoBehaviour<PlaySoundManager>
 	public static void SetOutGameSe()
 	{
 		string outGameSeName = "SeOutGame";
-		LuminesSound.Load( "seCue", "SE/" + outGameSeName );
+		LuminesSound.Load( outGameSeName, "SE/" + outGameSeName );
 		PlaySoundManager.Instance.se.SetCue( outGameSeName );
 	}
 
@@ -717,5 +717,11 @@ public class PlaySoundManager : SingletonMonoBehaviour<PlaySoundManager>
 	protected override void OnDestroy()
 	{
 		ResetEvent();
+		if( analyzer != null )
+		{
+			analyzer.DetachExPlayer();
+			analyzer.Dispose();
+			analyzer = null;
+		}
 	}
 }
