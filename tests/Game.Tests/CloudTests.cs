@@ -1,5 +1,8 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -166,5 +169,34 @@ public class CloudTests
 		Assert.False(BarrierUp);
 		Assert.False(Shown("DialogPopup"));
 		Assert.Equal(JTokenType.Null, Platform()["snapshot"].Type);
+	}
+
+	/// <summary>A saved object of a type that the player's data does not hold; it notes when it is built.</summary>
+	[Serializable]
+	public class NotAPlayer
+	{
+		public static bool Built;
+		[OnDeserialized] void OnBuilt(StreamingContext context) => Built = true;
+	}
+
+	/// <summary>The cloud's player data holds another type: the restore builds none of it and says there is no saved data.</summary>
+	[Fact]
+	public void ARestoreOfCloudPlayerDataOfAnotherTypeBuildsNothingAndSaysThereIsNoData()
+	{
+		GameData();
+		Click("SignInButton");
+		Click("CloudSave");
+		Program.Wait(1f);
+		Click("NoButton");
+		var stream = new MemoryStream();
+		new BinaryFormatter().Serialize(stream, new NotAPlayer());
+		Trollpants.CloudOnce.CloudVariables.PlayerData = Convert.ToBase64String(stream.ToArray());
+		Trollpants.CloudOnce.Cloud.Storage.Save();
+
+		NotAPlayer.Built = false;
+		Click("GameDataDownloadButton");
+
+		Assert.False(NotAPlayer.Built);
+		Assert.Equal(LocalizeManager.Text("RECOVERY_NO_DATA_ERROR_TITLE"), Text("Title"));
 	}
 }

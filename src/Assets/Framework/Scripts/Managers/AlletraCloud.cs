@@ -413,7 +413,17 @@ public class AlletraCloud : SingletonMonoBehaviour<AlletraCloud>
         using (System.IO.MemoryStream serializationStream = new System.IO.MemoryStream(array))
         {
             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-            result = (T)(object)binaryFormatter.Deserialize(serializationStream);
+            binaryFormatter.Binder = new FileSaver.SaveDataBinder(typeof(T));
+            try
+            {
+                result = (T)(object)binaryFormatter.Deserialize(serializationStream);
+            }
+            catch (System.Runtime.Serialization.SerializationException)
+            {
+            }
+            catch (InvalidCastException)
+            {
+            }
         }
         return result;
     }

@@ -1,10 +1,55 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 public static class FileSaver
 {
+	/// <summary>
+	/// 読み込む型とその中身の型（フィールド、要素、List/Dictionary）だけを復元するバインダー
+	/// </summary>
+	public class SaveDataBinder : SerializationBinder
+	{
+		static readonly string[] collections = {
+			"System.Collections.Generic.List`1", "System.Collections.Generic.Dictionary`2", "System.Collections.Generic.KeyValuePair`2",
+			"System.Collections.Generic.GenericEqualityComparer`1", "System.Collections.Generic.ObjectEqualityComparer`1", "System.Collections.Generic.EnumEqualityComparer`1",
+		};
+		HashSet<Type> expected = new HashSet<Type>();
+
+		public SaveDataBinder(Type type)
+		{
+			AddExpected(type);
+		}
+
+		void AddExpected(Type type)
+		{
+			if (type == null || !expected.Add(type)) return;
+			if (type.HasElementType) AddExpected(type.GetElementType());
+			foreach (Type arg in type.GetGenericArguments()) AddExpected(arg);
+			if (type.Assembly != typeof(FileSaver).Assembly) return;
+			AddExpected(type.BaseType);
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) AddExpected(field.FieldType);
+		}
+
+		bool IsExpected(Type type)
+		{
+			if (type == null) return false;
+			if (type.IsArray) return IsExpected(type.GetElementType());
+			if (expected.Contains(type)) return true;
+			return type.IsGenericType && collections.Contains(type.GetGenericTypeDefinition().FullName) && type.GetGenericArguments().All(IsExpected);
+		}
+
+		public override Type BindToType(string assemblyName, string typeName)
+		{
+			Type type = Type.GetType(typeName + ", " + assemblyName);
+			if (!IsExpected(type)) throw new SerializationException("Unexpected type: " + typeName);
+			return type;
+		}
+	}
+
 	public static bool Save<T>(string fileName, T serializableObject, out string cloudSaveData)
 	{
 		bool result = false;
@@ -12,10 +57,11 @@ public static class FileSaver
 
 		//ファイルに保存
 		BinaryFormatter formatter = new BinaryFormatter();
-		FileStream tempStream = new FileStream(fileName, FileMode.Create);
+		MemoryStream tempStream = new MemoryStream();
 		try
 		{
 			formatter.Serialize(tempStream, serializableObject);
+			File.WriteAllBytes(fileName, tempStream.ToArray());
 			result = true;
 		}
 		catch (SerializationException)
@@ -48,6 +94,7 @@ public static class FileSaver
 		try
 		{
 			BinaryFormatter formatter = new BinaryFormatter();
+			formatter.Binder = new SaveDataBinder(typeof(T));
 			result = (T)formatter.Deserialize(stream);
 		}
 		catch (SerializationException)
