@@ -133,4 +133,25 @@ public class SingleSkinTests
 		Assert.Equal(700, statistics.GetPackageDetail(1, PlayerData.eGameMode.SINGLE_SKIN, PlayerData.eGameLevel.ENDLESS, 1).hiScore);
 		Assert.Equal(0, statistics.GetPackageDetail(1, PlayerData.eGameMode.SINGLE_SKIN, PlayerData.eGameLevel.ENDLESS, 2).hiScore);
 	}
+
+	/// <summary>A skin's package file is missing (its download not done): loading the package ends without an error and the Game scene is
+	/// loaded, as for a solo game (the Game scene itself then lacks the skin).</summary>
+	[Fact]
+	public void ASingleSkinGameWhosePackageFileIsMissingEndsItsLoadingWithoutAnError()
+	{
+		InGame.StartUp();
+		System.IO.File.Delete(Global.PackageAssetBundlePath(1));
+		var errors = new System.Collections.Generic.List<string>();
+		var log = Runtime.OnException;
+		Runtime.OnException = e => errors.Add(e.ToString());
+		try
+		{
+			GameInfomationManager.SkinId = 1;
+			GameInfomationManager.GameLevel = PlayerData.eGameLevel.ENDLESS;
+			GameStarter.StartGame(PlayerData.eGameMode.SINGLE_SKIN);
+			InGame.Until(() => Player.Loaded("Game"), 10f);
+		}
+		finally { Runtime.OnException = log; InGame.Leave(); }
+		Assert.DoesNotContain(errors, e => e.Contains(nameof(AssetBundlePackageResouces)));
+	}
 }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -135,4 +136,31 @@ public class StartTests
 
 		Assert.Equal(new[] { "master.lab", "package001.lab", "sound_pack001.zip" }, result.Select(f => f.name).OrderBy(n => n));
 	}
+
+	/// <summary>The next launch, offline, with one package's preload file gone: the other packages' art is still loaded and the
+	/// health check's "files missing" dialog shows.</summary>
+	[Fact]
+	public void AnOfflineStartWithAPreloadFileMissingLoadsTheOtherPackagesAndShowsTheMissingFilesDialog()
+	{
+		OnlineStart();
+		File.Delete(Global.PackagePreLoadAssetBundlePath(2));
+		NewProcess();
+		Application.internetReachability = NetworkReachability.NotReachable;
+		try
+		{
+			Player.Launch();
+			Program.Wait(8f);
+			Assert.Equal(LocalizeManager.Text("ERROR_DOWNLOAD_DESC_04"), GameObject.Find("Message").GetComponent<Text>().text);
+			Assert.NotNull(AssetBundlePackageResouces.GetPreLoadResources(1).BackGround);
+		}
+		finally { Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; NewProcess(); }
+	}
+
+	/// <summary>As in a new process of the program: no initializer has run and no art is preloaded yet.</summary>
+	static void NewProcess()
+	{
+		typeof(GlobalInitializer).GetField("initStateList", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		((System.Collections.IDictionary)typeof(AssetBundlePackageResouces).GetField("preLoadResources", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+	}
 }
+

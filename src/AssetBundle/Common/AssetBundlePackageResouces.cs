@@ -211,6 +211,11 @@ public class AssetBundlePackageResouces : SingletonMonoBehaviour<AssetBundlePack
         var assetBundleCreateRequest = AssetBundle.LoadFromFileAsync(Global.PackageAssetBundlePath(package.Id));
         yield return assetBundleCreateRequest;
         var packageAssetBundle = assetBundleCreateRequest.assetBundle;
+        if (packageAssetBundle == null)
+        {
+            //Assetbundleが存在しない
+            yield break;
+        }
 
         yield return StartCoroutine(IELoadEffectPrefab(packageAssetBundle));
 
@@ -292,6 +297,11 @@ public class AssetBundlePackageResouces : SingletonMonoBehaviour<AssetBundlePack
         {
 
             var packageAssetBundle = AssetBundle.LoadFromFile(Global.PackagePreLoadAssetBundlePath(package.Id));
+            if (packageAssetBundle == null)
+            {
+                //Assetbundleが存在しない
+                continue;
+            }
 
             var backGround = packageAssetBundle.LoadAsset<GameObject>("BackGround");
 
