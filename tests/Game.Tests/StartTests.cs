@@ -137,6 +137,29 @@ public class StartTests
 		Assert.Equal(new[] { "master.lab", "package001.lab", "sound_pack001.zip" }, result.Select(f => f.name).OrderBy(n => n));
 	}
 
+	/// <summary>A package's download fetches that package's files only; a package with no file list ends at once: its popup closed,
+	/// the failure reported.</summary>
+	[Fact]
+	public void APackageDownloadFetchesOnlyItsOwnFilesAndOneWithNoFileListEndsAtOnce()
+	{
+		OnlineStart();
+		PackageManager.SetPaied(2);  // as a purchase the store pays does
+		FileDownloader.ClearTmporaryFile();
+		bool? result = null;
+		DownLoadAdditionalFile.StartDownloadPackage(1, r => result = r);
+		InGame.Until(() => result != null, 30f);
+
+		Assert.True(result);
+		Assert.Equal(AdditionalFileVersion.CreateList(ServedList()).Where(f => f.PackageId == 1).Select(f => f.name).OrderBy(n => n),
+			Directory.GetFiles(Global.temporaryDirPath).Select(Path.GetFileName).OrderBy(n => n));
+
+		result = null;
+		DownLoadAdditionalFile.StartDownloadPackage(3, r => result = r);
+		Program.Run(1);
+		Assert.False(result);
+		Assert.Null(Object.FindObjectOfType<ProgressPopup>());
+	}
+
 	/// <summary>The next launch, offline, with one package's preload file gone: the other packages' art is still loaded and the
 	/// health check's "files missing" dialog shows.</summary>
 	[Fact]

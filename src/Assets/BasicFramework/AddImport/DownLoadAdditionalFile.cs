@@ -57,11 +57,17 @@ public class DownLoadAdditionalFile : SingletonMonoBehaviour<DownLoadAdditionalF
 
 	private bool StartDownLoad(int packageId, UnityAction<bool> callBack)
 	{
+		downloadedFileDic = new Dictionary<AdditionalFileVersion, string>();
 		this.fileDownloadCallBack = callBack;
 		progress = FileDownloader.LoadProgressBarPopup(ProgressPopup.eStatus.DownloadsPackage);
 
 		downloadFileList = AdditionalFileVersionManager.GetPackageFile(packageId);
-		if (downloadFileList == null) return false;
+		if (downloadFileList == null)
+		{
+			FileDownloader.CloseProgressBar();
+			callBack(false);
+			return false;
+		}
 
 		progress.AddMaxDownLoadNum(downloadFileList.Count);
 
@@ -116,7 +122,9 @@ public class DownLoadAdditionalFile : SingletonMonoBehaviour<DownLoadAdditionalF
 												"Download Faild:" + message,
 												() =>
 												{
+													fileDownloadCallBack(false);
 												});
+			return;
 		}
 
 		downloadedFileDic[currentDownloadFile] = message;

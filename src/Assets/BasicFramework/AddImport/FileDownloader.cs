@@ -75,6 +75,7 @@ public class FileDownloader : SingletonMonoBehaviour<FileDownloader>
 		reTryCallback = callback;
 
 		IsOk = false;
+		countStops = 0;
 		string resuletMessage = string.Empty;
 
 		var downloadUri = uri;

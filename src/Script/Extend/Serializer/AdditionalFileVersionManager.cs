@@ -101,7 +101,7 @@ public static class AdditionalFileVersionManager
         {
             return null;
         }
-        return downloadList.Where(c => PackageManager.GetValidPackageList().Contains(c.PackageId)).ToList();
+        return downloadList.Where(c => c.PackageId == packageId).ToList();
     }
 
     public static List<AdditionalFileVersion> GetZipChild(string zipFileName)
