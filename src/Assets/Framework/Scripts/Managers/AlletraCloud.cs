@@ -178,6 +178,8 @@ public class AlletraCloud : SingletonMonoBehaviour<AlletraCloud>
 
     private void AttachedEvent()
     {
+        Cloud.OnInitializeComplete -= OnInitializeComplete;
+        Cloud.OnSignedInChanged -= OnSignedInChangedCallback;
         Cloud.OnInitializeComplete += OnInitializeComplete;
         Cloud.OnSignedInChanged += OnSignedInChangedCallback;
     }

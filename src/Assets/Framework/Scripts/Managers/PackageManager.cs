@@ -145,6 +145,10 @@ public static class PackageManager
     public static int GetStageNumberBySkinId(int skinId)
     {
         PackageMaster.Package packageBySkinId = GetPackageBySkinId(skinId);
+        if (packageBySkinId == null)
+        {
+            return 0;
+        }
         return packageBySkinId.HardSkinIdList.Select((int s, int idx) => new
         {
             s = s,

@@ -81,6 +81,7 @@ public class ProgressPopup : MonoBehaviour {
 	{
 		if(maxNum == 0){
 			progressRate.text = string.Empty;
+			return;
 		}
 
 		progressRateNum = num;
