@@ -24,9 +24,7 @@ public static class AtlasCache
         {
             SetAtlas(atlasPath, type);
         }
-        var ret = dictionary[atlasPath].FirstOrDefault(a => a.name == imageName);
-
-        return ret;
+        return dictionary[atlasPath].FirstOrDefault(a => a.name == imageName);
     }
 
     private static void SetAtlas(string atlasPath, eType type)

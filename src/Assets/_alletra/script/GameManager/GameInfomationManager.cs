@@ -484,8 +484,7 @@ public static class GameInfomationManager
 
     static IList<OneGameScore> Load()
     {
-        List<OneGameScore> result = FileSaver.Load<List<OneGameScore>>(Global.GameLogPath);
-        return result;
+        return FileSaver.Load<List<OneGameScore>>(Global.GameLogPath);
     }
 
     static bool Save(List<OneGameScore> scoreList)

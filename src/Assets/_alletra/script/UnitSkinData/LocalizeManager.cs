@@ -83,9 +83,7 @@ public static class LocalizeManager {
             return null;
         }
 
-        var result = targetAsset.CreateDictionary ();
-			
-		return result;
+        return targetAsset.CreateDictionary ();
 
 	}
 
