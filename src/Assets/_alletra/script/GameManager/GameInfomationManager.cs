@@ -407,8 +407,8 @@ public static class GameInfomationManager
 
     static void AddSquareClearNumONOneWave(int squareNum)
     {
-        int wRet = GetCurrentScoreDetail().clearMaxSquareOnOneWave;
-        if (wRet < squareNum)
+        int clearMaxSquare = GetCurrentScoreDetail().clearMaxSquareOnOneWave;
+        if (clearMaxSquare < squareNum)
         {
             GetCurrentScoreDetail().clearMaxSquareOnOneWave = squareNum;
         }
@@ -444,9 +444,9 @@ public static class GameInfomationManager
         }
         else
         {
-            int tmp = oneGameScore.scoreDetailEachSkin.Count - 1;
+            int clearSkinNum = oneGameScore.scoreDetailEachSkin.Count - 1;
             int skinNum = GetSkinCount(PackageId, GameLevel);
-            return (tmp * 100) / skinNum;
+            return (clearSkinNum * 100) / skinNum;
         }
     }
 
