@@ -49,9 +49,9 @@ public static class LocalizeManager {
 
 	public static SystemLanguage GetCurrentLang() {
 
-		SystemLanguage ret = SystemLanguage.Japanese;
+		SystemLanguage defaultLang = SystemLanguage.Japanese;
 
-		int key = PlayerPrefs.GetInt( prefsKey , (int)ret  );
+		int key = PlayerPrefs.GetInt( prefsKey , (int)defaultLang  );
 
 		return (SystemLanguage)key;
 		
