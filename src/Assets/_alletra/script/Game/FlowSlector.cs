@@ -65,8 +65,8 @@ public class FlowSlector : UIBehaviour ,IDragHandler
 
 	void MoveUpdate(float d){
 		foreach(var target in childGameObjectList){
-			var xx = target.transform.localPosition.x + d;
-			ZMove (xx,target.transform);
+			var x = target.transform.localPosition.x + d;
+			ZMove (x,target.transform);
 		}
 		Order ();
 
