@@ -112,7 +112,7 @@ public class OneGameScore
 	public int GetScore()
 	{
 		var r= scoreDetailEachSkin.Sum(c => c.GetScoreEachSkin());
-		return r>= GameInfomationManager.maxScore ? GameInfomationManager.maxScore : (int)r;
+		return r>= GameInfomationManager.maxScore ? GameInfomationManager.maxScore : r;
 	}
 
 	public TimeSpan GetPlayTimeSpan()
