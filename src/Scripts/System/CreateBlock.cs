@@ -154,8 +154,7 @@ public class CreateBlock : MonoBehaviour {
     }
 
     public void SkillCreateSpecial(Block.SpecialType sType){
-        Block.SpecialType type = sType;
-        switch(type){
+        switch(sType){
             case Block.SpecialType.Chain:
                 isChainFlag = true;
                 break;
