@@ -27,9 +27,9 @@ public class ScrollGuide : MonoBehaviour
 	//インジケータを全て消灯する
 	private void AllOff()
 	{
-		foreach(var tmp in imageList)
+		foreach(var image in imageList)
 		{
-			tmp.color = offColor;
+			image.color = offColor;
 		}
 	}
 
