@@ -291,9 +291,9 @@ public class Block : MonoBehaviour {
     }
 
     private void FallBlock(){
-        float Speed = Time.deltaTime;
+        float deltaTime = Time.deltaTime;
         var rec = GetComponent<RectTransform>();
-        rec.anchoredPosition = new Vector2(rec.anchoredPosition.x, rec.anchoredPosition.y - (Speed * fallSpeed));
+        rec.anchoredPosition = new Vector2(rec.anchoredPosition.x, rec.anchoredPosition.y - (deltaTime * fallSpeed));
         
         if(rec.anchoredPosition.y <= this.nextYPosition){
             rec.anchoredPosition = new Vector2(rec.anchoredPosition.x, nextYPosition);
