@@ -11,11 +11,11 @@ public class ResultSkin : MonoBehaviour
 
     public void SetSpriteList( int packageId,PlayerData.eGameLevel level )
     {
-        List<int> skillList = PackageManager.GetPackageSKilIdListByLevel(packageId,level);
+        List<int> skinIdList = PackageManager.GetPackageSKilIdListByLevel(packageId,level);
 
-        for( int i= 0; i<skillList.Count; i++ )
+        for( int i= 0; i<skinIdList.Count; i++ )
         {
-            SkinMaster.Skin skin = SkinManager.GetSkin(skillList[i]);
+            SkinMaster.Skin skin = SkinManager.GetSkin(skinIdList[i]);
             string skinName = string.Format("resultskin_{0}", i+1 );
             spriteList.Add(AssetBundlePackageResouces.Skin.GetSprite(skin.Id, skinName, AssetBundleSkin.eAtlasType.ResultSkin));
         }
