@@ -388,7 +388,7 @@ public class PopupMenuLoader : SingletonMonoBehaviour<PopupMenuLoader> {
 			}
 		}
 
-		GameObject target = GameObject.Instantiate(pref) as GameObject;
+		GameObject target = GameObject.Instantiate(pref);
 		target.name = pref.name;
 		popupGroundImage.enabled = true;
 		target.AddComponent<CanvasGroup>();
