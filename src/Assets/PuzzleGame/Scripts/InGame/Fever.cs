@@ -201,7 +201,7 @@ public class Fever : MonoBehaviour
 	//現在ゲージのパーセントを計算して，表示
 	public void DisplayReduceFeverGage(float gageMax, float nowGage)
 	{
-		float percent = (float)nowGage / (float)gageMax;
+		float percent = nowGage / gageMax;
 		foreach (var image in feverGage)
 		{
 			image.fillAmount = percent;
