@@ -64,15 +64,15 @@ public class AchievementsDescription : MonoBehaviour {
 	void Update () {
 		rectTrans.localPosition += new Vector3(0,velocity,0);
 		if (rectTrans.localPosition.y>=0) {
-			var temp1 = rectTrans.localPosition;
-			temp1.y=0;
-			rectTrans.localPosition=temp1;
+			var position = rectTrans.localPosition;
+			position.y=0;
+			rectTrans.localPosition=position;
 			velocity = 0;
 		}
 		if (rectTrans.localPosition.y<=-height) {
-			var temp2 = rectTrans.localPosition;
-			temp2.y = -height;
-			rectTrans.localPosition = temp2;
+			var position = rectTrans.localPosition;
+			position.y = -height;
+			rectTrans.localPosition = position;
 			velocity = 0;
 		}
 	}
