@@ -21,9 +21,9 @@ public class AchievementIcon : MonoBehaviour {
 	{
 		id = achivementId;
 
-		var num = AchievementManager.GetIconName (achivementId);
+		var iconName = AchievementManager.GetIconName (achivementId);
 		//Icon
-		SetIconImage (num);
+		SetIconImage (iconName);
 
 		//Lock解除
 		if (AchievementManager.IsAchieved(achivementId)){
