@@ -6,8 +6,8 @@ public class GameBeforeStart : GameState
     public override void StartAction()
     {
         //初回チュートリアルだった場合
-        bool firstTutorial = GameInfomationManager.GetStatisticsDataAccess().GetTutorialClear();
-        if (firstTutorial == false
+        bool tutorialClear = GameInfomationManager.GetStatisticsDataAccess().GetTutorialClear();
+        if (tutorialClear == false
             && GameInfomationManager.GameMode == PlayerData.eGameMode.SOLO)
         {
             //チュートリアルポップアップを呼ぶ
