@@ -150,10 +150,10 @@ public class SkillButton : MonoBehaviour
 
         if (getSkillTime > 0.1f)
         {
-            var deltaTime = skillCharge - getSkillTime;
+            var remainingTime = skillCharge - getSkillTime;
             SetCountDownNumber(getSkillTime);
 
-            if (deltaTime <= 0)
+            if (remainingTime <= 0)
             {
                 SetSkillButton();
             }
