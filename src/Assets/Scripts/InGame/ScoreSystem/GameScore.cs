@@ -26,7 +26,7 @@ public class GameScore : MonoBehaviour
     {
         var addScore = GameInfomationManager.AddScore(squareNum);
         totalScore += addScore;
-        GetLimitTotalScore();
+        LimitTotalScore();
         PlayAddScoreEffect(addScore);
         SetTotalScore();
         StartCoroutine(BonusEffectDelay());
@@ -61,7 +61,7 @@ public class GameScore : MonoBehaviour
         }
     }
 
-    private void GetLimitTotalScore()
+    private void LimitTotalScore()
     {
         if (totalScore >= oneWaveScore.limitScore)
         {
@@ -94,21 +94,21 @@ public class GameScore : MonoBehaviour
     public void AllClearBonus()
     {
         totalScore += GameInfomationManager.AddAllCrearBounus();
-        GetLimitTotalScore();
+        LimitTotalScore();
         SetTotalScore();
     }
 
     public void OnlyColorBonus()
     {
         totalScore += GameInfomationManager.AddUniColorBounus();
-        GetLimitTotalScore();
+        LimitTotalScore();
         SetTotalScore();
     }
 
     public void FallBlockBonus(int gridNum)
     {
         totalScore += GameInfomationManager.AddSwipeFall(gridNum);
-        GetLimitTotalScore();
+        LimitTotalScore();
         SetTotalScore();
     }
 
