@@ -328,7 +328,7 @@ public class PlayerBlock : MonoBehaviour {
 	/// 下まで落とす
 	/// </summary>
 	private void DropBlock( bool  isForceFall = false) {
-		bool flag             = false;
+		bool isDropped        = false;
 		bool isShuffleFlag    = false;
 		Block.Type blockType  = Block.Type.NormalA;
 
@@ -337,7 +337,7 @@ public class PlayerBlock : MonoBehaviour {
 				if (loadedBlock.IsBlock(x, y) && ! loadedBlock[x, y].EqualBlockStatus(Block.Status.Move)) {
 					int emptyY = loadedBlock.EmptySpaceY(x, y);
 					if (emptyY != y) {
-						flag = true;
+						isDropped = true;
 						loadedBlock.SetBlock(loadedBlock[x, y], x, emptyY);
 						loadedBlock.RemoveBlock(x, y);
 						DropMove(x, emptyY);
@@ -375,7 +375,7 @@ public class PlayerBlock : MonoBehaviour {
         // 一番上のブロックを抜かしていたら・・・？
 		UpperLoaded();
 		
-        if (flag) {
+        if (isDropped) {
 	        PlaySoundManager.PlayInGameSe(SeType.eInGameId.on /*落下*/, Beat.Type.Beat8);
         }
 
