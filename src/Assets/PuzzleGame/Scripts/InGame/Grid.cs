@@ -108,8 +108,7 @@ public class Grid : MonoBehaviour
 		get
 		{
 			var rect = GetGrid(Width - 1, Height - 1);
-			var bottom = rect.anchoredPosition3D.y - rect.sizeDelta.y * 1.0f / 2.0f;
-			return bottom;
+			return rect.anchoredPosition3D.y - rect.sizeDelta.y * 1.0f / 2.0f;
 		}
 	}
 
@@ -118,8 +117,7 @@ public class Grid : MonoBehaviour
 		get
 		{
 			var rect = GetGrid(0, 0);
-			var left = rect.anchoredPosition3D.x - rect.sizeDelta.x * 1.0f / 2.0f;
-			return left;
+			return rect.anchoredPosition3D.x - rect.sizeDelta.x * 1.0f / 2.0f;
 		}
 	}
 
@@ -128,8 +126,7 @@ public class Grid : MonoBehaviour
 		get
 		{
 			var rect = GetGrid(Width - 1, 0);
-			var right = rect.anchoredPosition3D.x + rect.sizeDelta.x * 1.0f / 2.0f;
-			return right;
+			return rect.anchoredPosition3D.x + rect.sizeDelta.x * 1.0f / 2.0f;
 		}
 	}
 
