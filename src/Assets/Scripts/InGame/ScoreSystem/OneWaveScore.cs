@@ -24,9 +24,7 @@ public class OneWaveScore
 
     private uint CalcBaseScore(int squareNum)
     {
-        var baseScore = (uint)squareNum * oneSquareScore;
-
-        return baseScore;
+        return (uint)squareNum * oneSquareScore;
     }
 
     private uint CalcBonusScore(uint score, int squareNum)
