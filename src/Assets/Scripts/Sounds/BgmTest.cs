@@ -80,7 +80,7 @@ public class BgmTest : MonoBehaviour {
 	}
 
 	public void OnNextBlock() {
-		var i = bgm.NextBlock();
+		bgm.NextBlock();
 	}
 
 	public void OnPlaySe() {
