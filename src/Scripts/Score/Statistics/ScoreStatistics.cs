@@ -336,7 +336,7 @@ public class ScoreStatistics
 
 		ranking.Update(
 			lastScore.GetScore(),
-			(int)(((float)GameSkinManager.Instance.ClearNum / (float)PackageManager.GetPackageSKilIdListByLevel(GameInfomationManager.PackageId, GameInfomationManager.GameLevel).Count) * 100f),
+			(int)(((float)GameSkinManager.Instance.ClearNum / (float)PackageManager.GetPackageSkinIdListByLevel(GameInfomationManager.PackageId, GameInfomationManager.GameLevel).Count) * 100f),
 			lastScore.roundNum,
 			lastScore.GetPlayTimeSpan(),
 			PlayerData.GetSelectAvatarId(),

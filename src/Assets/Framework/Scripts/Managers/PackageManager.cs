@@ -117,7 +117,7 @@ public static class PackageManager
         return package.HardSkinIdList;
     }
 
-    public static List<int> GetPackageSKilIdListByLevel(int packageId, PlayerData.eGameLevel level)
+    public static List<int> GetPackageSkinIdListByLevel(int packageId, PlayerData.eGameLevel level)
     {
         PackageMaster.Package package = GetPackage(packageId);
         switch (level)

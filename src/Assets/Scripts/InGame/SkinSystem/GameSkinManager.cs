@@ -49,7 +49,7 @@ public class GameSkinManager : SingletonMonoBehaviour<GameSkinManager>
 
     private void SetSoloChallengeId()
     {
-       skinIdList = PackageManager.GetPackageSKilIdListByLevel(GameInfomationManager.PackageId,GameInfomationManager.GameLevel);
+       skinIdList = PackageManager.GetPackageSkinIdListByLevel(GameInfomationManager.PackageId,GameInfomationManager.GameLevel);
 
         currentSkinId = skinIdList[0];
         currentSkinDetailId = SkinManager.GetSkinDetailBySkinId(currentSkinId).SkinDetailId;

@@ -11,7 +11,7 @@ public class ResultSkin : MonoBehaviour
 
     public void SetSpriteList( int packageId,PlayerData.eGameLevel level )
     {
-        List<int> skinIdList = PackageManager.GetPackageSKilIdListByLevel(packageId,level);
+        List<int> skinIdList = PackageManager.GetPackageSkinIdListByLevel(packageId,level);
 
         for( int i= 0; i<skinIdList.Count; i++ )
         {
