@@ -498,7 +498,7 @@ public static class AchievementManager
 		// 現在の状態で挑戦可能なSkinのリストを取得
 		int	clearableSkinNum	= GameInfomationManager.GetStatisticsDataAccess()
 			.BestClearSkinNo( packageId, mode, level, -1 );
-		List<int>	skinIdList	= PackageManager.GetPackgaeAllSkinId( packageId );
+		List<int>	skinIdList	= PackageManager.GetPackageAllSkinId( packageId );
 		List<int>	clearableSkinIdList	= new List<int>();
 		if( clearableSkinNum >= skinIdList.Count ){
 			clearableSkinNum	= skinIdList.Count;

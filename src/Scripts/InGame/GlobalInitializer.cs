@@ -110,7 +110,7 @@ public class GlobalInitializer : SingletonMonoBehaviour<GlobalInitializer>
 
 		initStateList.Add(new InitializeState("PackageManager",
 		                                      20,
-		                                      PackageManager.InitializeLoacalData));
+		                                      PackageManager.InitializeLocalData));
 
 
 		initStateList.Add(new InitializeState("SkillManager", 

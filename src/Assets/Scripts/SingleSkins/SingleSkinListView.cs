@@ -39,7 +39,7 @@ public class SingleSkinListView : MonoBehaviour
 
     void SetSkin()
     {
-        var skinIdList = PackageManager.GetPackgaeAllSkinId(packageId);
+        var skinIdList = PackageManager.GetPackageAllSkinId(packageId);
 
         for (int i = 0; i < skinIdList.Count; i++)
         {
@@ -121,7 +121,7 @@ public class SingleSkinListView : MonoBehaviour
 
     public void ChangeFramePos(int skinId)
     {
-        var packageSkinIdList = PackageManager.GetPackgaeAllSkinId(packageId);
+        var packageSkinIdList = PackageManager.GetPackageAllSkinId(packageId);
         var hasSkinId = packageSkinIdList.Contains(skinId);
         if(hasSkinId == false)
         {

@@ -140,7 +140,7 @@ public class UISingleSkinScene : MonoBehaviour,IUIScene
 
     void UnlockNonAchievementSkin(int packageId)
     {
-        var skinIdList = PackageManager.GetPackgaeAllSkinId(packageId);
+        var skinIdList = PackageManager.GetPackageAllSkinId(packageId);
 
         for (int i = 0;  i < skinIdList.Count; i++)
         {

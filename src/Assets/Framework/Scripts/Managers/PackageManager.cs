@@ -31,7 +31,7 @@ public static class PackageManager
     }
 
 
-    public static bool InitializeLoacalData()
+    public static bool InitializeLocalData()
     {
         purchasedPackageList = FileSaver.Load<List<PurchasedPackage>>(Global.purchasedPackagePath);
         if (purchasedPackageList == null)
@@ -106,12 +106,12 @@ public static class PackageManager
         }
     }
 
-    private static string GetPackageDirectiry(int id)
+    private static string GetPackageDirectory(int id)
     {
         return id + "/";
     }
 
-    public static List<int> GetPackgaeAllSkinId(int packageId)
+    public static List<int> GetPackageAllSkinId(int packageId)
     {
         PackageMaster.Package package = GetPackage(packageId);
         return package.HardSkinIdList;
