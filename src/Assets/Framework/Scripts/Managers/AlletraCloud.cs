@@ -131,12 +131,12 @@ public class AlletraCloud : SingletonMonoBehaviour<AlletraCloud>
             }
         }
 
-        private void OnCloudSaveComplete(bool b)
+        private void OnCloudSaveComplete(bool result)
         {
             Cloud.OnCloudSaveComplete -= OnCloudSaveComplete;
             if (OnDataBackupCompleteCallback != null)
             {
-                OnDataBackupCompleteCallback(b);
+                OnDataBackupCompleteCallback(result);
             }
         }
     }
@@ -303,15 +303,15 @@ public class AlletraCloud : SingletonMonoBehaviour<AlletraCloud>
     private void SaveUnsendAchievement(string achievementId)
     {
         List<string> list = null;
-        string @string = PlayerPrefs.GetString(ACHIEVEMENT_QUEUE_PLAYER_PREFS_KEY, string.Empty);
-        if (string.IsNullOrEmpty(@string))
+        string savedQueue = PlayerPrefs.GetString(ACHIEVEMENT_QUEUE_PLAYER_PREFS_KEY, string.Empty);
+        if (string.IsNullOrEmpty(savedQueue))
         {
             list = new List<string>();
         }
         else
         {
             list = new List<string>();
-            list.AddRange(@string.Split(','));
+            list.AddRange(savedQueue.Split(','));
             if (list.Contains(achievementId))
             {
                 return;
@@ -324,13 +324,13 @@ public class AlletraCloud : SingletonMonoBehaviour<AlletraCloud>
 
     private void RemoveUnsendAchievement(string achievementId)
     {
-        string @string = PlayerPrefs.GetString(ACHIEVEMENT_QUEUE_PLAYER_PREFS_KEY, string.Empty);
-        if (string.IsNullOrEmpty(@string))
+        string savedQueue = PlayerPrefs.GetString(ACHIEVEMENT_QUEUE_PLAYER_PREFS_KEY, string.Empty);
+        if (string.IsNullOrEmpty(savedQueue))
         {
             return;
         }
         List<string> list = new List<string>();
-        list.AddRange(@string.Split(','));
+        list.AddRange(savedQueue.Split(','));
         list.RemoveAll((string m) => m.Equals(achievementId));
         string value = string.Join(",", list.ToArray());
         PlayerPrefs.SetString(ACHIEVEMENT_QUEUE_PLAYER_PREFS_KEY, value);
@@ -338,13 +338,13 @@ public class AlletraCloud : SingletonMonoBehaviour<AlletraCloud>
 
     private void ReUploadAchievement()
     {
-        string @string = PlayerPrefs.GetString(ACHIEVEMENT_QUEUE_PLAYER_PREFS_KEY, string.Empty);
-        if (string.IsNullOrEmpty(@string))
+        string savedQueue = PlayerPrefs.GetString(ACHIEVEMENT_QUEUE_PLAYER_PREFS_KEY, string.Empty);
+        if (string.IsNullOrEmpty(savedQueue))
         {
             return;
         }
         List<string> list = new List<string>();
-        list.AddRange(@string.Split(','));
+        list.AddRange(savedQueue.Split(','));
         for (int i = 0; i < list.Count; i++)
         {
             string achievementId = list[i];
