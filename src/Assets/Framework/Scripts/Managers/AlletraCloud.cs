@@ -373,7 +373,7 @@ public class AlletraCloud : SingletonMonoBehaviour<AlletraCloud>
 
     public bool IsAutoSignIn()
     {
-        return PlayerPrefs.GetInt(GPGS_AUTO_SIGNIN_PLAYER_PREFS_KEY, 0) == 1;
+        return PlayerPrefs.GetInt(GPGS_AUTO_SIGNIN_PLAYER_PREFS_KEY, GPGS_AUTO_SIGNIN_OFF) == GPGS_AUTO_SIGNIN_ON;
     }
 
     public bool IsActiveCloudSave()
@@ -392,7 +392,7 @@ public class AlletraCloud : SingletonMonoBehaviour<AlletraCloud>
 
     public void UpdateAutoSignIn(bool isAutoSignIn)
     {
-        int value = (!isAutoSignIn) ? 0 : 1;
+        int value = (!isAutoSignIn) ? GPGS_AUTO_SIGNIN_OFF : GPGS_AUTO_SIGNIN_ON;
         PlayerPrefs.SetInt(GPGS_AUTO_SIGNIN_PLAYER_PREFS_KEY, value);
     }
 
