@@ -418,7 +418,7 @@ public class AlletraCloud : SingletonMonoBehaviour<AlletraCloud>
             binaryFormatter.Binder = new FileSaver.SaveDataBinder(typeof(T));
             try
             {
-                result = (T)(object)binaryFormatter.Deserialize(serializationStream);
+                result = (T)binaryFormatter.Deserialize(serializationStream);
             }
             catch (System.Runtime.Serialization.SerializationException)
             {
