@@ -287,7 +287,7 @@ public class SwipeSelector : UIBehaviour, IDragHandler, IEndDragHandler
         return this.childGameObjectList.Count;
     }
 
-    public void OnRighitButtoClick()
+    public void OnRightButtonClick()
     {
         if (state == eState.FORCED_MOVE) return;
         var nearRightGameObj = this.childGameObjectList
@@ -300,7 +300,7 @@ public class SwipeSelector : UIBehaviour, IDragHandler, IEndDragHandler
         StartCoroutine(this.CoMove(dx, moveNextFrame));
     }
 
-    public void OnLeftButtoClick()
+    public void OnLeftButtonClick()
     {
         if (state == eState.FORCED_MOVE) return;
         var nearLeftGameObj = this.childGameObjectList
