@@ -290,26 +290,26 @@ public class SwipeSelector : UIBehaviour, IDragHandler, IEndDragHandler
     public void OnRightButtonClick()
     {
         if (state == eState.FORCED_MOVE) return;
-        var nearRightGameObj = this.childGameObjectList
+        var nearRightPosX = this.childGameObjectList
             .Select(g => g.transform.localPosition.x)
             .Where(x => x > 0)
             .OrderBy(x => x)
             .First();
 
-        var dx = -nearRightGameObj;
+        var dx = -nearRightPosX;
         StartCoroutine(this.CoMove(dx, moveNextFrame));
     }
 
     public void OnLeftButtonClick()
     {
         if (state == eState.FORCED_MOVE) return;
-        var nearLeftGameObj = this.childGameObjectList
+        var nearLeftPosX = this.childGameObjectList
             .Select(g => g.transform.localPosition.x)
             .Where(x => x < 0)
             .OrderBy(x => -x)
             .First();
 
-        var dx = -nearLeftGameObj;
+        var dx = -nearLeftPosX;
         StartCoroutine(this.CoMove(dx, moveNextFrame));
     }
 
