@@ -188,7 +188,7 @@ public class EffectManager : SingletonMonoBehaviour<EffectManager>
         var life = effect.AddComponent<AnimationLifeTime>();
         life.DestroyObjectByAnimationTime();
     }
-    public static void PlaySkillCuiInEffect(string skillName)
+    public static void PlaySkillCutInEffect(string skillName)
     {
         GameObject effect = Instantiate(SingletonMonoBehaviour<EffectManager>.Instance.effect[(int)EffectId.SkillCutIn].prefab);
         effect.transform.SetParent(EffectManager.Instance.uiBaseParent);

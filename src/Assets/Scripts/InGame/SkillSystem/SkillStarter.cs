@@ -55,7 +55,7 @@ public class SkillStarter : SingletonMonoBehaviour<SkillStarter>
 
     private static void PlaySkillCutIn(string skillName)
     {
-        EffectManager.PlaySkillCuiInEffect(skillName);
+        EffectManager.PlaySkillCutInEffect(skillName);
         PlaySoundManager.PlayInGameSe(SeType.eInGameId.skillSet, Beat.Type.Beat8);
     }
     
