@@ -125,7 +125,7 @@ public class HealthCheckPackage : SingletonMonoBehaviour<HealthCheckPackage>
     /// 対象ファイルのCRCを算出した時点のコールバック
     /// </summary>
     /// <param name="crc"></param>
-    private void OnCompleteClacCRC16(ushort crc)
+    private void OnCompleteCalcCRC16(ushort crc)
     {
         var af = validFileList[idx];
 
