@@ -43,9 +43,9 @@ public class DownLoadAdditionalFileList : SingletonMonoBehaviour<DownLoadAdditio
 			return;
 		}
 
-		string resultTest = FileTools.ReadTextFile(message);
+		string resultText = FileTools.ReadTextFile(message);
 
-		var list = AdditionalFileVersionManager.Update(resultTest);
+		var list = AdditionalFileVersionManager.Update(resultText);
 
         callBackDownLoadAdditionalFile(list);
 	}
