@@ -4,9 +4,9 @@ public class AnimationLifeTime : MonoBehaviour
 {
 	public void DestroyObjectByAnimationTime()
 	{
-		var s = GetComponent<Animator>().GetCurrentAnimatorStateInfo(0);
-		float p = s.length;
-		Destroy(gameObject, p);
+		var state = GetComponent<Animator>().GetCurrentAnimatorStateInfo(0);
+		float time = state.length;
+		Destroy(gameObject, time);
 	}
 
 	public void DestroyObjectByAnimationClipTime()
