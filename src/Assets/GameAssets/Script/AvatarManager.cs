@@ -74,7 +74,7 @@ public class AvatarManager
 
     public static GameAvatarMaster.GameAvatar GetNextGameAvatar(int avatarId, int stage)
     {
-        return gameAvatarMaster.GameAvatarList.FirstOrDefault(avatarList => avatarList.AvatarId == avatarId && avatarList.Stage > stage);
+        return gameAvatarMaster.GameAvatarList.FirstOrDefault(gameAvatar => gameAvatar.AvatarId == avatarId && gameAvatar.Stage > stage);
     }
 
     public static int HasAvatarNum()
