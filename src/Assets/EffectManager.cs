@@ -41,7 +41,7 @@ public class EffectManager : SingletonMonoBehaviour<EffectManager>
     public static void PlayBreakEffect(Vector3 position)
     {
         EffectData data = EffectManager.Instance.effect[(int)EffectId.DisBlcok2];
-        var effect = Instantiate(data.prefab, Vector3.zero, Quaternion.identity) as GameObject;
+        var effect = Instantiate(data.prefab, Vector3.zero, Quaternion.identity);
         effect.transform.SetParent(EffectManager.Instance.blockEffectParent);
         var rect = effect.GetComponent<RectTransform>();
         rect.anchoredPosition3D = new Vector3(position.x, position.y, position.z - 10);
@@ -54,7 +54,7 @@ public class EffectManager : SingletonMonoBehaviour<EffectManager>
     /// </summary>
     public static void PlayBlockConnectEffect(Vector3 position)
     { 
-        var blockConnectSeEffect = Instantiate(EffectManager.Instance.effect[(int)EffectId.Conform].prefab, Vector3.zero, Quaternion.identity) as GameObject;
+        var blockConnectSeEffect = Instantiate(EffectManager.Instance.effect[(int)EffectId.Conform].prefab, Vector3.zero, Quaternion.identity);
         blockConnectSeEffect.transform.SetParent(EffectManager.Instance.blockEffectParent);
         var rect = blockConnectSeEffect.GetComponent<RectTransform>();
         rect.anchoredPosition3D = new Vector3(position.x, position.y, position.z - 10);
@@ -63,7 +63,7 @@ public class EffectManager : SingletonMonoBehaviour<EffectManager>
 
     public static GameObject PlayConformEffect(Vector3 position, Sprite sprite)
     {
-        GameObject effectPlayerBlock = Instantiate(EffectManager.Instance.effect[(int)EffectId.SquareConform].prefab, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject effectPlayerBlock = Instantiate(EffectManager.Instance.effect[(int)EffectId.SquareConform].prefab, Vector3.zero, Quaternion.identity);
 
         effectPlayerBlock.transform.SetParent(EffectManager.Instance.blockEffectParent);
 

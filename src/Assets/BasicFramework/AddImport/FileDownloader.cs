@@ -200,7 +200,7 @@ public class FileDownloader : SingletonMonoBehaviour<FileDownloader>
 			return null;
 		}
 
-		popupProgress = GameObject.Instantiate(pref) as GameObject;
+		popupProgress = GameObject.Instantiate(pref);
 		popupProgress.name = pref.name;
 		popupProgress.transform.SetParent(popupCanvas.transform, false);
 		popupProgress.transform.localPosition = Vector2.zero;
