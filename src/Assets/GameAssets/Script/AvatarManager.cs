@@ -67,9 +67,7 @@ public class AvatarManager
         if (gameAvatarMaster == null)
             Initialize();
 
-        GameAvatarMaster.GameAvatar gameAvatar = gameAvatarMaster.GetGameAvatarLastStage(avatarId);
-
-        return gameAvatar;
+        return gameAvatarMaster.GetGameAvatarLastStage(avatarId);
     }
 
     public static GameAvatarMaster.GameAvatar GetNextGameAvatar(int avatarId, int stage)
